@@ -168,7 +168,7 @@ namespace CasinoGames
                 errorText_signup.text = "All fields are require";
                 return;
             }
-            if(!UIUtility.IsValidMobileNo(usernameInputField_signup.text))
+            if(!Ludo.ValidationsScript.IsValidMobileNo(usernameInputField_signup.text))
             {
                 errorText_signup.text = "Please enter valid Mobile Number";
                 return;

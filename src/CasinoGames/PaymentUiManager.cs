@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
+using Ludo;
 
 namespace CasinoGames
 {

@@ -8,14 +8,14 @@ namespace CasinoGames
     /// </summary>
     public static class WebConstants
     {
-        public const string BASE_URL = "https://game-server.example";
+        public static readonly string BASE_URL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-server.example";
         /// <summary>
         /// The API, the game socket and the second socket share one host and differ only by port.
         /// </summary>
-        public const string API_URL = BASE_URL + ":3038";
-        public const string SOCKET_URL = BASE_URL + ":3039";
+        public static readonly string API_URL = BASE_URL + ":3038";
+        public static readonly string SOCKET_URL = BASE_URL + ":3039";
 
-        public const string LUDO_SOCKET_URL = BASE_URL+":3035";
+        public static readonly string LUDO_SOCKET_URL = BASE_URL+":3035";
         public const int MAX_API_WAITING_TIME = 10;
         public const int MAX_WAITING_TIME_TO_DOWNLOAD_IMAGE = 120;
         public const int RESEND_OTP_COUNT_DOWN = 5;

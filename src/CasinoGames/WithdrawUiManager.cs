@@ -171,7 +171,7 @@ namespace CasinoGames
                     OnSubmitWithdraw();
                     break;
                 case "close":
-                    MainMenuController.instance.ToggleScreen(MainMenuScreens.Withdraw);
+                    MainMenuController.instance.ToggleScreen(MainMenuScreens.Withdraw, false);
                     break;
             }
         }
@@ -194,7 +194,7 @@ namespace CasinoGames
                 {
                     MainMenuController.instance.FetchUserRecords();
                     ResetAllFields();
-                    MainMenuController.instance.ToggleScreen(MainMenuScreens.Withdraw);
+                    MainMenuController.instance.ToggleScreen(MainMenuScreens.Withdraw, false);
                     MainMenuController.instance.ShowMessage(JsonData["message"].ToString());
                 }
                 else
