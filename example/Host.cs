@@ -17,7 +17,6 @@ public static class Host
         persistent.AddComponent<GameManager>();
         persistent.AddComponent<SocketController>();
         persistent.AddComponent<WebServices>();
-        persistent.AddComponent<AudioSource>();
         persistent.AddComponent<SoundManager>();
         SceneManager.LoadScene(Scenes.MainMenu.ToString());
         EngineHost.Tick();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -158,6 +159,18 @@ namespace CasinoGames
         {
             _currentScene = scene;
             SceneManager.LoadScene(scene.ToString());
+            if (scene != Scenes.MainMenu)
+            {
+                StartCoroutine(WaitAndHandSettingsToTable());
+            }
+        }
+
+        /// <summary>
+        /// A scene loads at the end of the frame, so the table's InGameManager exists only later.
+        /// </summary>
+        private IEnumerator WaitAndHandSettingsToTable()
+        {
+            yield return new WaitUntil(() => InGameManager.instance != null);
             HandSettingsToTable();
         }
 

@@ -27,6 +27,7 @@ namespace CasinoGames
         
         private void Start()
         {
+            ShowLoginScreen(true);
             _rememberMeIcon.SetActive(PlayerDataManager.GetPlayerData().isRememberMe);
             if (PlayerDataManager.GetPlayerData().isRememberMe)
             {
@@ -38,7 +39,6 @@ namespace CasinoGames
             {
                 StartCoroutine(WaitAndSelectInputField());
             }
-            ShowLoginScreen(true);
           
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -142,7 +143,10 @@ public class WebServices : MonoBehaviour
             }
             foreach (KeyValuePair<string, byte[]> file in form.binaryFields)
             {
-                content.Add(new ByteArrayContent(file.Value), file.Key, file.Key + ".png");
+                // Unity's WWWForm defaults for a binary field: "<field>.dat", application/octet-stream.
+                ByteArrayContent fileContent = new ByteArrayContent(file.Value);
+                fileContent.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                content.Add(fileContent, file.Key, file.Key + ".dat");
             }
             request.Content = content;
         }

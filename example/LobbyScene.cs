@@ -1,0 +1,5 @@
+// Placeholder: the lobby scene builder is being written.
+public static class LobbyScene
+{
+    public static void Build() { }
+}

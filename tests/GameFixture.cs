@@ -1,0 +1,114 @@
+// Test helpers: the server stand-in with short rounds for the whole run, and the game driven by
+// the host's own commands.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class ServerFixture : IDisposable
+{
+    public static readonly string Root = FindRoot();
+    static readonly HttpClient http = new HttpClient();
+    readonly string stateFile = Path.Combine(Path.GetTempPath(), "casino-state-" + Guid.NewGuid().ToString("N") + ".json");
+    Process server;
+
+    public ServerFixture()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1");
+        string home = Path.Combine(Path.GetTempPath(), "casino-home-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(home);
+        Environment.SetEnvironmentVariable("HOME", home);
+        StartServer();
+    }
+
+    static string FindRoot()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "CasinoGames.sln"))) dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+
+    public void StartServer()
+    {
+        ProcessStartInfo info = new ProcessStartInfo("node", Path.Combine(Root, "stubs", "server", "server.js"))
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        info.Environment["BETTING_SECONDS"] = "8";
+        info.Environment["STOP_SECONDS"] = "1";
+        info.Environment["RESULT_SECONDS"] = "5";
+        info.Environment["STATE_FILE"] = stateFile;
+        server = Process.Start(info);
+        server.ErrorDataReceived += (s, e) => { };
+        server.BeginErrorReadLine();
+        string line;
+        while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains("ready")) { }
+        Assert.NotNull(line);
+        Process running = server;
+        new Thread(() => { while (running.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+    }
+
+    /// <summary>Stops the server as an operator would (SIGTERM); it keeps its state in the state file.</summary>
+    public void StopServer()
+    {
+        Process.Start("kill", "-TERM " + server.Id).WaitForExit();
+        server.WaitForExit(5000);
+    }
+
+    /// <summary>Calls one of the server stand-in's test-only admin paths.</summary>
+    public static string Admin(string path, string json = null)
+    {
+        HttpResponseMessage response = json == null
+            ? http.GetAsync("http://127.0.0.1:3038" + path).Result
+            : http.PostAsync("http://127.0.0.1:3038" + path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+        return response.Content.ReadAsStringAsync().Result;
+    }
+
+    public void Dispose()
+    {
+        if (!server.HasExited) server.Kill();
+        File.Delete(stateFile);
+    }
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<ServerFixture> { }
+
+/// <summary>Drives the game as its user does, through the host's commands.</summary>
+public static class Game
+{
+    public static void Start() => Host.Start();
+
+    public static void Do(params string[] commands)
+    {
+        foreach (string command in commands) Host.Execute(command);
+    }
+
+    public static void Until(Func<bool> condition, float seconds = 10f, string what = "condition")
+    {
+        Assert.True(EngineHost.RunUntil(condition, seconds), what + " not reached; screen:\n" + EngineHost.DumpScreen());
+    }
+
+    public static string Text(string path)
+    {
+        GameObject go = EngineHost.Find(path);
+        if (go == null) return null;
+        InputField field = go.GetComponent<InputField>();
+        return field != null ? field.text : go.GetComponent<Text>()?.text;
+    }
+
+    public static bool Shown(string path) => EngineHost.Find(path) != null;
+
+    public static void UntilText(string path, string expected, float seconds = 10f)
+    {
+        Until(() => Text(path) == expected, seconds, path + " == \"" + expected + "\"");
+    }
+}
