@@ -16,12 +16,14 @@ public sealed class ServerFixture : IDisposable
 {
     public static readonly string Root = FindRoot();
     static readonly HttpClient http = new HttpClient();
+    static string ServerHost => new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Host;
     readonly string stateFile = Path.Combine(Path.GetTempPath(), "casino-state-" + Guid.NewGuid().ToString("N") + ".json");
     Process server;
 
     public ServerFixture()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1");
+        // A run may pick another loopback address (GAME_SERVER_URL=http://127.0.0.2) to run beside another.
+        if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null) Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1");
         string home = Path.Combine(Path.GetTempPath(), "casino-home-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(home);
         Environment.SetEnvironmentVariable("HOME", home);
@@ -46,6 +48,7 @@ public sealed class ServerFixture : IDisposable
         info.Environment["STOP_SECONDS"] = "1";
         info.Environment["RESULT_SECONDS"] = "5";
         info.Environment["STATE_FILE"] = stateFile;
+        info.Environment["HOST"] = ServerHost;
         server = Process.Start(info);
         server.ErrorDataReceived += (s, e) => { };
         server.BeginErrorReadLine();
@@ -67,8 +70,8 @@ public sealed class ServerFixture : IDisposable
     public static string Admin(string path, string json = null)
     {
         HttpResponseMessage response = json == null
-            ? http.GetAsync("http://127.0.0.1:3038" + path).Result
-            : http.PostAsync("http://127.0.0.1:3038" + path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+            ? http.GetAsync("http://" + ServerHost + ":3038" + path).Result
+            : http.PostAsync("http://" + ServerHost + ":3038" + path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
         return response.Content.ReadAsStringAsync().Result;
     }
 

@@ -4,7 +4,12 @@
 // CONTRACT.md ("Wire protocol decisions") and GAPS.md section 8.
 //
 // Env: API_PORT (3038), SOCKET_PORT (3039), BETTING_SECONDS (20), STOP_SECONDS (3),
-// RESULT_SECONDS (10), SEED_FILE (./seed.json).
+// RESULT_SECONDS (10), SEED_FILE (./seed.json), STATE_FILE (none).
+//
+// With STATE_FILE set, the state (users, tokens, cash and withdraw requests, settings, and each
+// room's hand, players' held bets and results) is written to that JSON file after every change and
+// on SIGTERM/SIGINT, and loaded from it at start when it exists (rooms still come from the seed).
+// A room whose players held bets restarts betting of the same hand, so they get their bets back.
 //
 // Money: a bet is debited when it is placed (updateBet/submitBet replace the player's stored bets
 // for the hand: the old stake is refunded and the new one debited, so a lower update refunds the
@@ -18,7 +23,7 @@ const path = require('path');
 const crypto = require('crypto');
 const { Server } = require('socket.io');
 
-const HOST = '127.0.0.1';
+const HOST = process.env.HOST || '127.0.0.1';
 const API_PORT = Number(process.env.API_PORT || 3038);
 const SOCKET_PORT = Number(process.env.SOCKET_PORT || 3039);
 const LEN = {
@@ -32,14 +37,16 @@ const QR_PNG = fs.readFileSync(path.join(__dirname, 'qr.png'));
 
 // ---------- state ----------
 const seed = JSON.parse(fs.readFileSync(process.env.SEED_FILE || path.join(__dirname, 'seed.json'), 'utf8'));
-const users = seed.users.map(u => Object.assign(
+const STATE_FILE = process.env.STATE_FILE || '';
+const saved = STATE_FILE && fs.existsSync(STATE_FILE) ? JSON.parse(fs.readFileSync(STATE_FILE, 'utf8')) : null;
+const users = (saved || seed).users.map(u => Object.assign(
     { availableRoomIds: [-1], isAccountBlock: false, isBetLock: false, referralCoins: 0 }, u));
 const rooms = seed.rooms.map(r => Object.assign({}, seed.roomLimits, r));
-const settings = Object.assign({}, seed.settings);
-const tokens = new Map();       // token -> userId
-const cashRequests = [];        // add-cash requests {id, userId, mobile, amount, via, transactionId, screenshotBytes, status}
-const withdrawRequests = [];
-let handSeq = 1000;
+const settings = Object.assign({}, (saved || seed).settings);
+const tokens = new Map(saved ? saved.tokens : []);   // token -> userId
+const cashRequests = saved ? saved.cashRequests : [];   // add-cash requests {id, userId, mobile, amount, via, transactionId, screenshotBytes, status}
+const withdrawRequests = saved ? saved.withdrawRequests : [];
+let handSeq = saved ? saved.handSeq : 1000;
 
 // Numbers covered by the outside bet types (BetUtility.GetSpecialBetNumber).
 const range = (a, b) => Array.from({ length: b - a + 1 }, (_, i) => String(a + i));
@@ -68,6 +75,28 @@ const roomState = new Map();    // roomId -> {room, state, endsAt, handId, gameI
 for (const room of rooms) {
     roomState.set(room.roulleteRoomId, { room, state: '', endsAt: 0, handId: '', gameId: '', openCard: 0,
         match: null, results: [], players: new Map() });
+}
+for (const r of saved ? saved.rooms : []) {
+    const rs = roomState.get(r.roomId);
+    if (rs) Object.assign(rs, { handId: r.handId, gameId: r.gameId, results: r.results, players: new Map(Object.entries(r.players)) });
+}
+
+// Writes the state file at the end of the current tick (once however many changes were made).
+let saveQueued = false;
+function saveState() {
+    if (!STATE_FILE || saveQueued) return;
+    saveQueued = true;
+    setImmediate(writeState);
+}
+
+function writeState() {
+    saveQueued = false;
+    if (!STATE_FILE) return;
+    const state = { users, tokens: [...tokens], cashRequests, withdrawRequests, settings, handSeq,
+        rooms: [...roomState.values()].map(rs => ({ roomId: rs.room.roulleteRoomId, handId: rs.handId, gameId: rs.gameId,
+            results: rs.results, players: Object.fromEntries(rs.players) })) };
+    fs.writeFileSync(STATE_FILE + '.tmp', JSON.stringify(state));
+    fs.renameSync(STATE_FILE + '.tmp', STATE_FILE);
 }
 
 function playerInRoom(rs, userId) {
@@ -134,17 +163,31 @@ function payout(bets, number, positions) {
         s + (i.numbers.includes(number) ? i.amount * Math.floor(positions / i.numbers.length) : 0), 0);
 }
 
+// Andar Bahar: from a 52-card deck less the open card (cards named by rank "1".."13", suits not
+// told apart), cards go to Andar first, then Bahar, in turn, until one of the open card's rank
+// turns up; its side wins ("18" Andar, "19" Bahar, like the bet types).
+function dealAndarBahar(openCard) {
+    const deck = [];
+    for (let rank = 1; rank <= 13; rank++) deck.push(rank, rank, rank, rank);
+    deck.splice(deck.indexOf(openCard), 1);
+    const andar = [];
+    const bahar = [];
+    for (let i = 0; ; i++) {
+        const card = deck.splice(crypto.randomInt(deck.length), 1)[0];
+        (i % 2 === 0 ? andar : bahar).push(String(card));
+        if (card === openCard) {
+            return { number: i % 2 === 0 ? '18' : '19', andarBahar: { andar, bahar, openCard: String(openCard) } };
+        }
+    }
+}
+
 // Draws the result of a hand and settles every player's bets in that room.
 function playHand(rs, onlyUserId) {
     const room = rs.room;
     const positions = positionsOf(room);
-    const number = positions[crypto.randomInt(positions.length)];
+    let number = positions[crypto.randomInt(positions.length)];
     let andarBahar = null;
-    if (room.gameType === 11) {
-        const other = [1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13].filter(c => c !== rs.openCard)[randInt(0, 11)];
-        andarBahar = number === '18' ? { andar: rs.openCard, bahar: other, openCard: rs.openCard }
-            : { andar: other, bahar: rs.openCard, openCard: rs.openCard };
-    }
+    if (room.gameType === 11) ({ number, andarBahar } = dealAndarBahar(rs.openCard));
     rs.match = { number, bonusX: 1, andarBahar };
     const entry = { number, bonus: 1, gameId: rs.gameId };
     rs.results.unshift(entry);
@@ -194,7 +237,8 @@ function tableMessage(rs, remainingTime, totalTime) {
 
 // What the server holds for a player in a room (GAPS 8.1 playerObj). During betting the wallet is
 // sent without the held stake taken off, because the client subtracts bet.totalBet itself when it
-// restores the stored bets (BetHandller.ShowLastBet); in the other states it is the real balance.
+// restores the stored bets (BetHandller.ShowLastBet, only while remainingTime > betLockTime, which
+// is 0); otherwise it is the real balance.
 function playerObj(rs, u, pr) {
     const room = rs.room;
     const pending = room.isTakeBet && pr.pendingWin > 0;
@@ -206,7 +250,7 @@ function playerObj(rs, u, pr) {
         historyOfBets: pr.history,
         gameId: pending ? pr.winGameId : rs.gameId,
         handId: rs.handId,
-        wallet: { totalWallet: rs.state === 'betting' ? u.totalWallet + pr.stake : u.totalWallet },
+        wallet: { totalWallet: rs.state === 'betting' && remaining(rs) > 0 ? u.totalWallet + pr.stake : u.totalWallet },
         winAmount: room.isTakeBet ? pr.pendingWin : (pr.lastGameId === rs.gameId ? pr.lastWin : 0),
         bet: { totalBet: pr.stake },
         storedBets: pr.bets || {},
@@ -221,16 +265,21 @@ function socketsInRoom(roomId) {
     return [...ids].map(id => io.sockets.sockets.get(id)).filter(Boolean);
 }
 
-function startState(rs, state) {
+// sameHand: betting starts again for the hand the room already has (after a restart with held bets).
+function startState(rs, state, sameHand) {
     rs.state = state;
     rs.endsAt = Date.now() + LEN[state] * 1000;
     if (state === 'betting') {
-        rs.handId = String(++handSeq);
-        rs.gameId = rs.handId;
+        if (!sameHand) {
+            rs.handId = String(++handSeq);
+            rs.gameId = rs.handId;
+        }
         rs.match = null;
-        rs.openCard = rs.room.gameType === 11 ? randInt(1, 13) : 0;
+        rs.openCard = 0;
     }
+    if (state === 'stopbetting' && rs.room.gameType === 11) rs.openCard = randInt(1, 13);
     if (state === 'result') playHand(rs);
+    saveState();
     const msg = tableMessage(rs, LEN[state], LEN[state]);
     for (const s of socketsInRoom(rs.room.roulleteRoomId)) {
         s.emit('tableMessage', msg);
@@ -407,6 +456,7 @@ const apiServer = http.createServer((req, res) => {
         let out;
         if (!PUBLIC.includes(url.pathname) && !url.pathname.startsWith('/admin/') && !user) out = fail('Invalid token');
         else out = handler(body || {}, user, req);
+        saveState();
         send(200, 'application/json', JSON.stringify(out));
     });
 });
@@ -487,6 +537,7 @@ io.on('connection', socket => {
         try {
             const p = typeof raw === 'string' ? JSON.parse(raw) : (raw || {});
             fn(p, socketUser(socket));
+            saveState();
         } catch (e) {
             console.error(`socket ${event}:`, e);
         }
@@ -554,8 +605,21 @@ io.on('connection', socket => {
 apiServer.listen(API_PORT, HOST, () => {
     socketHttp.listen(SOCKET_PORT, HOST, () => {
         for (const rs of roomState.values()) {
-            if (rs.room.isActive && rs.room.roulleteRoomId !== MANUAL_ROOM) startState(rs, 'betting');
+            if (rs.room.isActive && rs.room.roulleteRoomId !== MANUAL_ROOM) {
+                startState(rs, 'betting', [...rs.players.values()].some(pr => pr.stake > 0));
+            }
         }
         console.log(`server stand-in ready: api http://${HOST}:${API_PORT} socket http://${HOST}:${SOCKET_PORT}/socket.io/`);
     });
 });
+
+// Stop: save the state, close the servers (clients see the socket drop) and exit at once.
+for (const signal of ['SIGTERM', 'SIGINT']) {
+    process.on(signal, () => {
+        writeState();
+        io.close();
+        apiServer.close();
+        apiServer.closeAllConnections();
+        process.exit(0);
+    });
+}
