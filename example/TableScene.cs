@@ -35,6 +35,7 @@ public static class TableScene
         InGameManager inGameManager = root.AddComponent<InGameManager>();
         InGameUiManager ui = root.AddComponent<InGameUiManager>();
         BetHandller bets = root.AddComponent<BetHandller>();
+        HistoryUiManager history = root.AddComponent<HistoryUiManager>();
 
         Label("Title", table, scene.ToString());
         Transform header = Obj("Header", table).transform;
@@ -62,8 +63,8 @@ public static class TableScene
             winAmtAnimText = Label("WinAnim", money),
         };
 
+        // Andar Bahar hides this row during the result (InGameManager.andarBaharHistoryObj).
         GameObject lastResults = Obj("LastResults", table);
-        HistoryUiManager history = lastResults.AddComponent<HistoryUiManager>();
         Set(history, "_historyTexts", Enumerable.Range(1, 10).Select(i => Label(i.ToString(), lastResults.transform)).ToList());
         Set(history, "_historyScrollRect", lastResults.AddComponent<ScrollRect>());
         Set(history, "_localHistoryRowPrefab", rowPrefab);

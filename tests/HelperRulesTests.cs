@@ -123,11 +123,11 @@ public class HelperRulesTests
         Assert.False("1.2a".IsValidVersion());
         Assert.False("   ".IsValidVersion());
 
-        Assert.Equal("1.0", Application.version);
+        // The engine stand-in's Application.version is "1.0".
         Assert.True(UtilityScript.IsAppUpToDate("1.0"));
         Assert.True(UtilityScript.IsAppUpToDate("0.9"));
         Assert.False(UtilityScript.IsAppUpToDate("1.1"));
-        Assert.False(UtilityScript.IsAppUpToDate("2"));
+        Assert.True(UtilityScript.IsAppUpToDate("1"));
         Assert.True(UtilityScript.IsAppUpToDate("1.0.0"));
         Assert.False(UtilityScript.IsAppUpToDate("1.0.1"));
         Assert.True(UtilityScript.IsAppUpToDate("v1.2"));

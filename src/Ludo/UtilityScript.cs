@@ -36,7 +36,6 @@ namespace Ludo
             else if (m_matchDetails.gameMode == GameMode.PlAY_WITH_FRIENDS)
             {
                 m_enteryFees = "Private Table ";
-                m_enteryFees = m_enteryFees + m_matchDetails.tableId + "-" + m_matchDetails.roomId + "  Win : " + m_matchDetails.winnigAmount.ToString();
             }
             else if (m_matchDetails.gameMode == GameMode.TOURNAMENT)
             {

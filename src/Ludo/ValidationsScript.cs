@@ -365,7 +365,7 @@ namespace Ludo
             i_sourceWidth = source.width;
             i_sourceHeight = source.height;
 
-            if (i_sourceWidth > i_sourceHeight || i_sourceHeight > maxSize)
+            if (i_sourceHeight > i_sourceWidth && i_sourceHeight > maxSize)
             {
                 i_ratio = maxSize / i_sourceHeight;
             }
