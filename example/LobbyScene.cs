@@ -43,7 +43,8 @@ public static class LobbyScene
         MainMenuController menu = canvasObj.AddComponent<MainMenuController>();
         Transform root = canvasObj.transform;
 
-        // Screens start hidden; MainMenuController.Start shows the login or the lobby screen.
+        // The login screen starts shown (its fields are ready from the first frame), the others
+        // hidden; MainMenuController.Start then keeps the login screen or shows the lobby.
         GameObject lobby = Obj("Lobby", root, false);
         GameObject login = BuildLogin(root);
         GameObject changePassword = BuildChangePassword(root, menu);
@@ -173,7 +174,8 @@ public static class LobbyScene
         GameObject menuScreen = Obj("MenuPanel", lobby, false);
         Btn("ChangePassword", menuScreen.transform, menu.OpenChangePasswordScreen, "Change Password");
         Btn("Share", menuScreen.transform, () => menu.OnClickOnButton("share"), "Share");
-        Btn("Logout", menuScreen.transform, () => menu.OnClickOnButton("logout"), "Logout");
+        Button logout = Btn("Logout", menuScreen.transform, () => menu.OnClickOnButton("logout"), "Logout");
+        logout.onClick.AddListener(() => menu.ToggleMenuScreen(false));
         Btn("CloseMenu", menuScreen.transform, () => menu.ToggleMenuScreen(false), "Close");
         Set(menu, "menuScreen", menuScreen);
 
@@ -185,7 +187,7 @@ public static class LobbyScene
 
     private static GameObject BuildLogin(Transform root)
     {
-        GameObject screen = Obj("Login", root, false);
+        GameObject screen = Obj("Login", root);
         LoginUiManager login = screen.AddComponent<LoginUiManager>();
 
         Transform loginPanel = Obj("LoginPanel", screen.transform).transform;

@@ -120,10 +120,11 @@ public static class TableScene
         }
 
         PositionChangeData positionChange = new PositionChangeData();
-        if (scene == Scenes.Spin2WinProTimer || scene == Scenes.AndarBahar) positionChange.buttonsParent = layout;
         List<ChipsSpriteData> chipSprites = new List<ChipsSpriteData>();
         if (scene == Scenes.Spin2WinProTimer || scene == Scenes.AndarBahar)
         {
+            // Here the chips sit on the spots themselves, drawn by their total.
+            positionChange.buttonsParent = layout;
             foreach (double amount in new double[] { 1, 10, 100, 1000 })
             {
                 chipSprites.Add(new ChipsSpriteData { amt = amount, spirte = Resources.Load<Sprite>("Chips/Chip" + amount) });
@@ -202,8 +203,9 @@ public static class TableScene
         Text stripText = Label("Text", strip.transform);
         if (scene == Scenes.AndarBahar)
         {
-            Obj("nomorebets", strip.transform, false);
-            Obj("nobalance", strip.transform, false);
+            // Andar Bahar shows these in place of the strip text (InGameUiManager.WaitAndShowStripMessage).
+            Label("nomorebets", strip.transform, "No more bets").gameObject.SetActive(false);
+            Label("nobalance", strip.transform, "Not enough balance").gameObject.SetActive(false);
         }
         GameObject zoomEffect = Obj("ZoomEffect", table, false);
 
