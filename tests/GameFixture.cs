@@ -75,6 +75,17 @@ public sealed class ServerFixture : IDisposable
         return response.Content.ReadAsStringAsync().Result;
     }
 
+    static long nextMobile = 8000000000L + Environment.ProcessId % 100000 * 10000;
+
+    /// <summary>Signs up a new user through the server's API and gives it these fields; returns its mobile.</summary>
+    public static string NewUser(string fields = "\"totalWallet\":10000")
+    {
+        string mobile = (nextMobile++).ToString();
+        Admin("/auth/signup", "{\"mobile\":\"" + mobile + "\",\"deviceId\":\"test\",\"password\":\"pass123\",\"confirmPassword\":\"pass123\",\"referralCode\":\"\"}");
+        Admin("/admin/updateUser", "{\"mobile\":\"" + mobile + "\"," + fields + "}");
+        return mobile;
+    }
+
     public void Dispose()
     {
         if (!server.HasExited) server.Kill();
@@ -106,6 +117,14 @@ public static class Game
         if (go == null) return null;
         InputField field = go.GetComponent<InputField>();
         return field != null ? field.text : go.GetComponent<Text>()?.text;
+    }
+
+    /// <summary>Starts the game and logs in from the login screen, as the user does.</summary>
+    public static void Login(string mobile, string password = "pass123")
+    {
+        Start();
+        Do("type Canvas/Login/LoginPanel/UserName " + mobile, "type Canvas/Login/LoginPanel/Password " + password, "click Canvas/Login/LoginPanel/Login");
+        Until(() => !Shown("Canvas/Login") && Shown("Canvas/Lobby"), 10, "lobby after login");
     }
 
     public static bool Shown(string path) => EngineHost.Find(path) != null;
