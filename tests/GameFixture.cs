@@ -30,11 +30,17 @@ public sealed class ServerFixture : IDisposable
         StartServer();
     }
 
+    /// <summary>The checkout: above the test binaries, or above the working folder when they are built elsewhere.</summary>
     static string FindRoot()
     {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "CasinoGames.sln"))) dir = Path.GetDirectoryName(dir);
-        return dir;
+        foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+        {
+            for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
+            {
+                if (File.Exists(Path.Combine(dir, "CasinoGames.sln"))) return dir;
+            }
+        }
+        throw new DirectoryNotFoundException("CasinoGames.sln");
     }
 
     public void StartServer()

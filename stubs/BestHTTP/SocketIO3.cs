@@ -112,18 +112,21 @@ namespace BestHTTP.SocketIO3
             }
         }
 
-        /// <summary>Starts connecting and returns at once; a failure raises the Error event.</summary>
+        /// <summary>
+        /// Starts connecting and returns at once; a failure raises the Error event. The connect is
+        /// queued with the sends, so a Close made while connecting disconnects after it.
+        /// </summary>
         public void Open()
         {
             // Library calls run on the thread pool, away from the loop's SynchronizationContext.
-            Task.Run(() => client.ConnectAsync()).ContinueWith(t =>
+            Send(() => client.ConnectAsync().ContinueWith(t =>
             {
                 if (t.IsFaulted)
                 {
                     string message = t.Exception.GetBaseException().Message;
                     EngineHost.Post(() => Socket.OnError(message));
                 }
-            }, TaskScheduler.Default);
+            }, TaskScheduler.Default));
         }
 
         /// <summary>

@@ -282,8 +282,11 @@ function startState(rs, state, sameHand) {
     saveState();
     const msg = tableMessage(rs, LEN[state], LEN[state]);
     for (const s of socketsInRoom(rs.room.roulleteRoomId)) {
-        s.emit('tableMessage', msg);
         const u = socketUser(s);
+        // The stopbetting message carries what the server holds for each player (data.playerObj,
+        // handled before the state): the client clears its bet total there unless it shows stored bets.
+        if (state === 'stopbetting' && u) s.emit('tableMessage', Object.assign({}, msg, { data: Object.assign({ playerObj: playerObj(rs, u, playerInRoom(rs, u.userId)) }, msg.data) }));
+        else s.emit('tableMessage', msg);
         if (state === 'result' && u) s.emit('playerObj', playerObj(rs, u, playerInRoom(rs, u.userId)));
     }
     setTimeout(() => startState(rs, NEXT[state]), LEN[state] * 1000);
@@ -420,8 +423,23 @@ const api = {
         io.emit('update-event', { type: 'settings', data });
         return ok('Settings updated', { data });
     },
+    // The server has lost these sockets' sessions: they leave their rooms and are told to log in again.
+    '/admin/loginAgain': b => {
+        const u = users.find(x => x.mobile === String(b.mobile));
+        if (!u) return fail('User not found');
+        for (const s of io.sockets.sockets.values()) {
+            if (socketUser(s) !== u) continue;
+            s.data.loggedIn = false;
+            for (const r of s.rooms) if (r.startsWith('room:')) s.leave(r);
+            s.emit('joinGameRes', fail('Please Login again'));
+        }
+        return ok('Sessions dropped');
+    },
     '/admin/state': () => ok('', { data: {
         users, cashRequests, withdrawRequests, tokens: tokens.size,
+        sockets: [...io.sockets.sockets.values()].map(s => String(s.handshake.query.playerId)),
+        socketSessions: [...io.sockets.sockets.values()].map(s => ({ playerId: String(s.handshake.query.playerId),
+            loggedIn: !!s.data.loggedIn, rooms: [...s.rooms].filter(r => r.startsWith('room:')) })),
         rooms: [...roomState.values()].map(rs => ({ roomId: rs.room.roulleteRoomId, state: rs.state,
             remainingTime: remaining(rs), handId: rs.handId, gameId: rs.gameId, match: rs.match,
             players: Object.fromEntries([...rs.players].map(([id, p]) => [id,
@@ -548,7 +566,10 @@ io.on('connection', socket => {
         : !(u.availableRoomIds.includes(-1) || u.availableRoomIds.includes(rs.room.roulleteRoomId)) ? fail('Room is not available')
         : null;
 
-    on('login', (p, u) => socket.emit('loginRes', u ? ok('Login successful') : fail('Please Login again')));
+    on('login', (p, u) => {
+        socket.data.loggedIn = !!u;
+        socket.emit('loginRes', u ? ok('Login successful') : fail('Please Login again'));
+    });
     on('reJoinGame', (p, u) => {
         const rs = roomState.get(Number(p.roomId));
         const err = joinCheck(u, rs) || (playerInRoom(rs, u.userId).inRoom ? null : fail('Not in room'));
