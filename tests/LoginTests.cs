@@ -100,7 +100,13 @@ public class LoginTests
         string mobile = ServerFixture.NewUser();
         string userId = (string)User(mobile)["userId"];
         Game.Login(mobile);
-        Game.Until(() => State()["sockets"].Any(s => (string)s == userId), 10, "socket connected");
+        // Login connects twice (LoginUiManager, then MainMenuController.OnLoginSuccess); the first one is
+        // closed once connected, so wait until only the second one stands, logged in.
+        Func<bool> oneLoggedIn = () => State()["sockets"].Count(s => (string)s == userId) == 1
+            && State()["socketSessions"].Any(s => (string)s["playerId"] == userId && (bool)s["loggedIn"]);
+        Game.Until(oneLoggedIn, 10, "socket logged in");
+        Game.Do("wait 1");
+        Game.Until(oneLoggedIn, 10, "one socket logged in");
 
         Game.Do("click Canvas/Lobby/Header/Menu", "click Canvas/Lobby/MenuPanel/Logout");
         // The login screen is drawn over the lobby (a later Canvas child).

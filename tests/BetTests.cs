@@ -1,0 +1,115 @@
+// Issue 10: bets at a FunTargetTimer and a RouletteTimer table (place, limits, remove, undo, clear,
+// double, submit, repeat), the take-bet room's held win and the manual roulette's spin.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("game")]
+public class BetTests
+{
+    static void Money(string balance, string totalBet)
+    {
+        Assert.Equal(balance, Game.Text("Table/Money/Balance"));
+        Assert.Equal(totalBet, Game.Text("Table/Money/TotalBet"));
+    }
+
+    static void Strip(string message) => Assert.Equal(message, Game.Text("Table/Strip/Text"));
+
+    [Theory]
+    // FunTargetTimer keeps the chips until Submit; RouletteTimer sends each change (updateBet).
+    [InlineData("FunGames", "FunTargetTimer", 1, "Table/Layout/3", "Table/Layout/4", 0)]
+    [InlineData("RouletteGames", "RouletteTimer", 6, "Table/Layout/Straight/17", "Table/Layout/Straight/18", 2000)]
+    public void ChipsMoveBetweenBalanceAndTotalBetWithinTheLimits(string family, string room, int roomId, string a, string b, double serverStake)
+    {
+        string mobile = TableDriver.Enter(family, room, "\"totalWallet\":2500");
+        TableDriver.UntilBetting(5);
+        Game.Do("click Table/ChipSelector/10", "click " + a);
+        Money("2490", "10");
+        Game.Do("rclick " + a);
+        Money("2500", "0");
+        Game.Do("click " + a, "click " + b, "click Table/Buttons/Undo");
+        Money("2490", "10");
+        Game.Do("click Table/Buttons/DoubleUp");
+        Money("2480", "20");
+        Assert.Equal("20", Game.Text("Table/Chips/Chip(Clone)/Text"));
+        Game.Do("click Table/Buttons/Clear");
+        Money("2500", "0");
+        Assert.False(Game.Shown("Table/Chips/Chip(Clone)"));
+
+        Game.Do("click Table/ChipSelector/1000", "click " + a, "click " + a);
+        Money("500", "2000");
+        Game.Do("click Table/ChipSelector/500", "click " + a);
+        Strip("Maximum Bet is 2000");
+        Money("500", "2000");
+        Game.Do("click Table/ChipSelector/1000", "click " + b);
+        Strip("You don't have enough chips to bet");
+        Money("500", "2000");
+        Game.Until(() => (double)TableDriver.Player(mobile, roomId)["stake"] == serverStake, 3, "server stake " + serverStake);
+    }
+
+    [Theory]
+    [InlineData("FunGames", "FunTargetTimer", 1, "Table/Layout/3", "Table/Layout/4", "3", "4")]
+    [InlineData("RouletteGames", "RouletteTimer", 6, "Table/Layout/Straight/17", "Table/Layout/Straight/18", "17", "18")]
+    public void SubmitSendsTheBetsAndNextRoundsRepeatPutsThemBack(string family, string room, int roomId, string a, string b, string numberA, string numberB)
+    {
+        string mobile = TableDriver.Enter(family, room);
+        TableDriver.UntilBetting(4);
+        Game.Do("click Table/ChipSelector/10", "click " + a, "click " + b, "click Table/Buttons/Submit");
+        Game.UntilText("Table/TableText", "Bet Submited", 3);
+        Assert.Equal((string)TableDriver.Room(roomId)["handId"], Game.Text("Table/Header/HandId"));
+        var held = TableDriver.Player(mobile, roomId);
+        Assert.Equal(20, (double)held["stake"]);
+        Assert.Equal(new[] { numberA, numberB }, held["bets"]["0"].Select(o => ((JObject)o).Properties().Single().Name).OrderBy(n => n));
+
+        // After the result the next betting window offers the round's bets again.
+        Game.Until(() => Game.Shown("Table/Buttons/PrevBet"), 25, "repeat button");
+        double wallet = TableDriver.Wallet(mobile);
+        Game.Do("click Table/Buttons/PrevBet");
+        Money((wallet - 20).ToString(), "20");
+        Transform chips = EngineHost.Find("Table/Chips").transform;
+        Assert.Equal(new[] { "10", "10" }, Enumerable.Range(0, chips.childCount).Select(i => chips.GetChild(i).Find("Text").GetComponent<Text>().text));
+    }
+
+    [Fact]
+    public void TakeBetRoomHoldsTheWinUntilTakeCreditsIt()
+    {
+        string mobile = TableDriver.Enter("FunGames", "FunTarget");
+        TableDriver.UntilBetting(4);
+        // A chip on every number always wins: 10 x 10 back for 100 staked.
+        Game.Do("click Table/ChipSelector/10");
+        for (int i = 1; i <= 10; i++) Game.Do("click Table/Layout/ChipsBg/" + i);
+        Game.UntilText("Table/TableText", "Congratulations!!! you won.", 25);
+        Assert.True(Game.Shown("Table/Buttons/TakeBet"));
+        Assert.Equal("100", Game.Text("Table/Money/Win"));
+        Assert.Equal("9900", Game.Text("Table/Money/Balance"));
+        Assert.Equal(100, (double)TableDriver.Player(mobile, 2)["pendingWin"]);
+
+        // The held win blocks new bets in the next round until it is taken.
+        Game.Until(() => (string)TableDriver.Room(2)["state"] == "betting", 10, "next betting");
+        Game.Do("wait 0.5", "click Table/Layout/ChipsBg/1");
+        Assert.Equal("9900", Game.Text("Table/Money/Balance"));
+
+        Game.Do("click Table/Buttons/TakeBet");
+        Game.UntilText("Table/Money/Balance", "10000", 5);
+        Assert.Equal("+100", Game.Text("Table/Money/WinAnim"));
+        Assert.Equal(10000, TableDriver.Wallet(mobile));
+        Assert.Equal(0, (double)TableDriver.Player(mobile, 2)["pendingWin"]);
+    }
+
+    [Fact]
+    public void ManualRouletteSpinPlaysAResultAtOnce()
+    {
+        string mobile = TableDriver.Enter("RouletteGames", "RouletteTimerManualMode");
+        Game.Do("click Table/ChipSelector/10", "click Table/Layout/Straight/17");
+        Money("9990", "10");
+        Game.Do("click Table/Buttons/Spin");
+        string number = TableDriver.ServerResult(36);
+        string local = number == "37" ? "0" : number;
+        Game.UntilText("Table/Wheel/LastWin", local, 8);
+        Assert.Equal(number == "17" ? "Congratulations!!! you won." : "Minimum Bet is 1", Game.Text("Table/TableText"));
+        Assert.Equal(number == "17" ? 10360 : 9990, TableDriver.Wallet(mobile));
+        Assert.Equal(TableDriver.Wallet(mobile).ToString(), Game.Text("Table/Money/Balance"));
+    }
+}
