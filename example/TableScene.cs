@@ -138,13 +138,13 @@ public static class TableScene
                 Set(inGameManager, "andarBaharHistoryObj", lastResults);
                 break;
             case Scenes.BullRace:
-                BuildRace<BullRaceAnimationManager>(table, "Race", "_raceObject");
+                BuildRace<BullRaceAnimationManager>(table, "Race");
                 break;
             case Scenes.CarRace:
-                BuildRace<CarRaceAnimationController>(table, "Race", "_raceObject");
+                BuildRace<CarRaceAnimationController>(table, "Race");
                 break;
             case Scenes.PingPong:
-                BuildRace<PingPongResultUiManager>(table, "Rally", "_rallyObject");
+                BuildRace<PingPongResultUiManager>(table, "Rally");
                 break;
             case Scenes.GoldenJackpot:
                 // The board moves aside while the wheel spins; the win panel shows after it.
@@ -375,11 +375,11 @@ public static class TableScene
     }
 
     /// <summary>The race and rally animators: a running object shown while it plays, then the result text.</summary>
-    private static void BuildRace<T>(Transform table, string name, string runningField) where T : MonoBehaviour
+    private static void BuildRace<T>(Transform table, string name) where T : ResultAnimation
     {
         GameObject race = Obj(name, table);
         T animator = race.AddComponent<T>();
-        Set(animator, runningField, Obj("Running", race.transform, false));
+        Set(animator, "_animationObject", Obj("Running", race.transform, false));
         Set(animator, "_resultText", Label("Result", race.transform));
     }
 }

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -30,18 +31,8 @@ public sealed class ServerFixture : IDisposable
         StartServer();
     }
 
-    /// <summary>The checkout: above the test binaries, or above the working folder when they are built elsewhere.</summary>
-    static string FindRoot()
-    {
-        foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-        {
-            for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
-            {
-                if (File.Exists(Path.Combine(dir, "CasinoGames.sln"))) return dir;
-            }
-        }
-        throw new DirectoryNotFoundException("CasinoGames.sln");
-    }
+    /// <summary>The checkout this file was built from (tests/ is one level below it).</summary>
+    static string FindRoot([CallerFilePath] string file = "") => Path.GetDirectoryName(Path.GetDirectoryName(file));
 
     public void StartServer()
     {

@@ -145,4 +145,22 @@ public class TableRoundTests
         PlayRound("RaceGames", "BullRace", 12, 10, new[] { ("Table/Layout/7", "7") }, false, "No More Bet", "Table/Race/Result", "Minimum Bet is 1");
         CloseToLobby();
     }
+
+    [Fact]
+    public void MaintenanceSetByTheServerShowsAtRoundEndAndItsOkQuits()
+    {
+        TableDriver.Enter("FunGames", "FunTargetTimer");
+        try
+        {
+            // The settings reach the table through update-event; the notice waits for the round's end.
+            ServerFixture.Admin("/admin/updateSettings", "{\"isAppUnderMaintenance\":true,\"maintenanceModeDesc\":\"Back in an hour\"}");
+            Game.UntilText("Table/Message/Text", "Back in an hour", 25);
+            Game.Do("click Table/Message/Ok");
+            Assert.True(UnityEngine.EngineHost.QuitRequested);
+        }
+        finally
+        {
+            ServerFixture.Admin("/admin/updateSettings", "{\"isAppUnderMaintenance\":false,\"maintenanceModeDesc\":\"\"}");
+        }
+    }
 }
