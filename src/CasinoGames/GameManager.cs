@@ -256,7 +256,6 @@ namespace CasinoGames
     public class RoomData
     {
         public int roulleteRoomId;
-        public string roomName;
         public GameTypes gameType;
         public GameTypes subType;
         public bool isActive;

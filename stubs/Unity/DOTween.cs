@@ -33,39 +33,11 @@ namespace DG.Tweening
             return new Tweener();
         }
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            target.rotation = mode == RotateMode.LocalAxisAdd ? target.rotation * Quaternion.Euler(endValue)
-                : mode == RotateMode.WorldAxisAdd ? Quaternion.Euler(endValue) * target.rotation
-                : Quaternion.Euler(endValue);
-            return new Tweener();
-        }
-
         public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             target.localScale = endValue;
-            return new Tweener();
-        }
-
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            target.position = endValue;
-            return new Tweener();
-        }
-
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            target.localPosition = endValue;
-            return new Tweener();
-        }
-
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
-        {
-            Color c = target.color;
-            c.a = endValue;
-            target.color = c;
             return new Tweener();
         }
 

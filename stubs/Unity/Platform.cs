@@ -51,13 +51,8 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
         public static int touchCount => 0;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => held.ContainsKey(key);
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
 
         internal static void Press(KeyCode key, float seconds) => presses.Enqueue((key, seconds));
 
@@ -92,18 +87,7 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string version => "1.0";
-        public static bool isEditor => false;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        public static string persistentDataPath
-        {
-            get
-            {
-                string path = Path.Combine(PlayerPrefs.Home, ".casino-data");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static void ExternalEval(string script) => Debug.Log("ExternalEval: " + script);
@@ -185,21 +169,8 @@ namespace UnityEngine
         }
 
         public static string GetString(string key, string defaultValue = "") => Get(key) is JValue v && v.Type == JTokenType.String ? (string)v : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Get(key) is JValue v && v.Type == JTokenType.Integer ? (int)v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key) is JValue v && v.Type == JTokenType.Float ? (float)v : defaultValue;
         public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, new JValue((double)value));
         public static bool HasKey(string key) => Get(key) != null;
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                Data.Remove(key);
-                Save();
-            }
-        }
 
         public static void DeleteAll()
         {
@@ -241,7 +212,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
 
         /// <summary>The first active camera, or one made on demand (kept across scene loads).</summary>
         public static Camera main

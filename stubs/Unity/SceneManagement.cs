@@ -4,20 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        private static string activeScene = "", pending;
+        private static string pending;
 
         /// <summary>Host side: the builder creates the scene's objects; it runs on LoadScene(name).</summary>
         public static void RegisterScene(string name, Action build) => builders[name] = build;
-
-        public static Scene GetActiveScene() => new Scene { name = activeScene };
 
         /// <summary>Loads at the end of the current frame (at once outside a frame): every root object not kept
         /// with DontDestroyOnLoad is destroyed, then the scene's builder runs; Awake/OnEnable follow it.</summary>
@@ -39,7 +32,6 @@ namespace UnityEngine.SceneManagement
             pending = null;
             foreach (Transform root in EngineHost.roots.ToArray())
                 if (!root.gameObject.dontDestroyOnLoad) EngineHost.DestroyNow(root.gameObject);
-            activeScene = name;
             EngineHost.suspend++;
             try
             {
@@ -52,7 +44,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            activeScene = "";
             pending = null;
         }
     }

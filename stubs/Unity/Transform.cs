@@ -71,7 +71,6 @@ namespace UnityEngine
 
         private List<Transform> Siblings => parentTransform != null ? parentTransform.children : EngineHost.roots;
 
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -80,8 +79,6 @@ namespace UnityEngine
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
 
@@ -99,7 +96,6 @@ namespace UnityEngine
             set => m_LocalRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value;
         }
 
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_Color = Color.white;
 
         public Color color { get => m_Color; set => m_Color = value; }
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -30,10 +29,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
     public class Selectable : UIBehaviour
@@ -41,7 +38,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool IsInteractable() => m_Interactable;
         public virtual void Select() { }
     }
 
