@@ -72,6 +72,46 @@ public class BetTests
         Assert.Equal(new[] { "10", "10" }, Enumerable.Range(0, chips.childCount).Select(i => chips.GetChild(i).Find("Text").GetComponent<Text>().text));
     }
 
+    /// <summary>Right-clicks take the chips back from these spots; no chip may be left elsewhere.</summary>
+    static void TakeBack(params int[] spots)
+    {
+        foreach (int n in spots) Game.Do("rclick Table/Layout/" + n);
+        Money("10000", "0");
+        Assert.False(Game.Shown("Table/Chips/Chip(Clone)"));
+    }
+
+    [Fact]
+    public void ShortcutButtonsAndNumberKeysPlaceChips()
+    {
+        string mobile = TableDriver.Enter("FunGames", "FunTargetTimer");
+        TableDriver.UntilBetting(6);
+        // The join's player object (it sets the balance) comes a moment after the countdown.
+        Game.Do("wait 0.5", "click Table/ChipSelector/10");
+        // A chip of 10 on each number of the group (BetHandller: halves 1-5 and 6-10, colours red 1,3,7,9, green 5,10, black 2,4,6,8).
+        var groups = new (string button, int[] spots)[]
+        {
+            ("Odd", new[] { 1, 3, 5, 7, 9 }), ("Even", new[] { 2, 4, 6, 8, 10 }), ("Upper", new[] { 1, 2, 3, 4, 5 }), ("Lower", new[] { 6, 7, 8, 9, 10 }),
+            ("Red", new[] { 1, 3, 7, 9 }), ("Green", new[] { 5, 10 }), ("Black", new[] { 2, 4, 6, 8 }),
+        };
+        foreach (var (button, spots) in groups)
+        {
+            Game.Do("click Table/Buttons/" + button);
+            Money((10000 - 10 * spots.Length).ToString(), (10 * spots.Length).ToString());
+            TakeBack(spots);
+        }
+        // Keys 3 and 0 (spot 10); clear last takes spot 10 back, once; undo then takes back the chip on 3.
+        Game.Do("key Alpha3", "wait 0.3", "key Alpha0", "wait 0.3");
+        Money("9980", "20");
+        Game.Do("click Table/Buttons/ClearLast", "click Table/Buttons/ClearLast");
+        Money("9990", "10");
+        Game.Do("click Table/Buttons/Undo");
+        TakeBack();
+        // Enter submits what is on the table.
+        Game.Do("key Alpha3", "wait 0.3", "key Return", "wait 0.3");
+        Game.Until(() => (double)TableDriver.Player(mobile, 1)["stake"] == 10, 3, "server stake 10");
+        Assert.Equal("3", ((JObject)TableDriver.Player(mobile, 1)["bets"]["0"].Single()).Properties().Single().Name);
+    }
+
     [Fact]
     public void TakeBetRoomHoldsTheWinUntilTakeCreditsIt()
     {

@@ -3,6 +3,8 @@
 using System.Diagnostics;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The table as its user reaches it from the lobby, and the server's view of it (shared with BetTests).</summary>
@@ -144,6 +146,38 @@ public class TableRoundTests
         // No Submit: the race table sends the bet by itself two seconds before the lock.
         PlayRound("RaceGames", "BullRace", 12, 10, new[] { ("Table/Layout/7", "7") }, false, "No More Bet", "Table/Race/Result", "Minimum Bet is 1");
         CloseToLobby();
+    }
+
+    [Fact]
+    public void TableButtonsOpenTheirPanelsAndGoldenJackpotShowsTheWinPanel()
+    {
+        TableDriver.Enter("RouletteGames", "GoldenJackpot");
+        TableDriver.UntilBetting(4);
+        foreach (var (button, panel) in new[] { ("Info", "InfoScreen"), ("Rules", "Rules"), ("History", "History") })
+        {
+            Game.Do("click Table/Header/" + button);
+            Assert.True(Game.Shown("Table/" + panel), panel);
+            Game.Do("click Table/" + panel + "/Close");
+            Assert.False(Game.Shown("Table/" + panel), panel);
+        }
+        Game.Do("click Table/Header/Zoom");
+        Assert.True(Game.Shown("Table/ZoomEffect"));
+        Game.Do("click Table/Header/Zoom");
+        Assert.False(Game.Shown("Table/ZoomEffect"));
+        // Betting closed (the count, up to a second behind the server after a join, is out): the buttons open nothing.
+        Game.Until(() => TableDriver.CountDown() == 0, 12, "countdown 0");
+        Game.Do("click Table/Header/Info", "click Table/Header/Rules", "click Table/Header/History", "click Table/Header/Zoom");
+        Assert.DoesNotContain(new[] { "InfoScreen", "Rules", "History", "ZoomEffect" }, p => Game.Shown("Table/" + p));
+
+        // After the wheel the panel shows the number's roulette properties (37 is zero: none of them).
+        int n = int.Parse(TableDriver.ServerResult(10));
+        Game.Until(() => Game.Shown("Table/JackpotWin"), 8, "jackpot win panel");
+        bool zero = n == 37;
+        bool red = new[] { 1, 3, 5, 7, 9, 12, 14, 16, 18, 19, 21, 23, 25, 27, 30, 32, 34, 36 }.Contains(n);
+        string[] expected = { zero ? "0" : n.ToString(), zero ? "" : n % 2 == 0 ? "Even" : "Odd", zero ? "" : n <= 18 ? "1-18" : "19-36",
+            zero ? "" : n <= 12 ? "1-12" : n <= 24 ? "13-24" : "25-36", zero ? "" : "Col " + (n % 3 == 0 ? 3 : n % 3) };
+        Assert.Equal(expected, new[] { "NumberText", "OddEventText", "Result", "Result (1)", "Col" }.Select(t => Game.Text("Table/JackpotWin/" + t)));
+        Assert.Equal(zero ? Color.green : red ? Color.red : Color.black, EngineHost.Find("Table/JackpotWin/ColorImg").GetComponent<Image>().color);
     }
 
     [Fact]

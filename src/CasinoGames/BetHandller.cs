@@ -763,6 +763,7 @@ namespace CasinoGames
             {
                 _balanceUI.OnRemoveBet(betData);
                 betData.RemoveBet();
+                _undoData.RemoveAll(u => u.betData == betData);
                 UpdateButtons();
                 if (!GameManager.instance.GetCurrentRoomData().isManualMode)
                 {
@@ -887,13 +888,13 @@ namespace CasinoGames
                 return;
             }
 
-            // Every betNumber must parse as an integer or int.Parse throws. Numbers 6 and below
-            // count as upper and numbers above 6 as lower. The balance is charged by totalAmt, not
+            // Every betNumber must parse as an integer or int.Parse throws. Numbers 5 and below
+            // count as upper and numbers above 5 as lower. The balance is charged by totalAmt, not
             // by how many places actually matched.
             for (int i = 0; i < _betData.Count; i++)
             {
                 int num = int.Parse(_betData[i].betNumber);
-                if ((isUpper && num <= 6) || (!isUpper && num > 6))
+                if ((isUpper && num <= 5) || (!isUpper && num > 5))
                 {
                     PlaceBet(_betData[i], _amountChipsData.selectedAmount);
                 }
