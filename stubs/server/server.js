@@ -217,8 +217,9 @@ function playHand(rs, onlyUserId) {
     return entry;
 }
 
+// Whole seconds left, rounded down so a joining client's countdown closes betting no later than the server does.
 function remaining(rs) {
-    return Math.max(0, Math.ceil((rs.endsAt - Date.now()) / 1000));
+    return Math.max(0, Math.floor((rs.endsAt - Date.now()) / 1000));
 }
 
 function tableMessage(rs, remainingTime, totalTime) {
