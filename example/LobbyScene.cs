@@ -303,17 +303,20 @@ public static class LobbyScene
     private static GameObject BuildMessage(Transform root)
     {
         GameObject screen = Obj("Message", root, false);
+        AddMessagePopUp(screen);
+        return screen;
+    }
+
+    /// <summary>The message popup of both scenes: its text and the Ok, Yes and No buttons.</summary>
+    public static void AddMessagePopUp(GameObject screen)
+    {
         MessageScript message = screen.AddComponent<MessageScript>();
         Set(message, "_messageText", Label("Text", screen.transform));
-        Button ok = Btn("Ok", screen.transform, null, "Ok");
-        Button yes = Btn("Yes", screen.transform, null, "Yes");
-        Button no = Btn("No", screen.transform, null, "No");
-        Set(message, "_okButton", ok);
-        Set(message, "_okButtonText", ok.GetComponentInChildren<Text>(true));
-        Set(message, "_yesButton", yes);
-        Set(message, "_yesButtonText", yes.GetComponentInChildren<Text>(true));
-        Set(message, "_noButton", no);
-        Set(message, "_noButtonText", no.GetComponentInChildren<Text>(true));
-        return screen;
+        foreach (string name in new[] { "Ok", "Yes", "No" })
+        {
+            Button button = Btn(name, screen.transform, null, name);
+            Set(message, "_" + name.ToLower() + "Button", button);
+            Set(message, "_" + name.ToLower() + "ButtonText", button.GetComponentInChildren<Text>(true));
+        }
     }
 }

@@ -181,14 +181,7 @@ public static class TableScene
                     Set(history, "_localHistoryParent", Obj("Rows", panel.transform).transform);
                     break;
                 case InGameScreens.Message:
-                    MessageScript message = panel.AddComponent<MessageScript>();
-                    Set(message, "_messageText", Label("Text", panel.transform));
-                    foreach (string name in new[] { "Ok", "Yes", "No" })
-                    {
-                        Button button = Btn(name, panel.transform, null, name);
-                        Set(message, "_" + name.ToLower() + "Button", button);
-                        Set(message, "_" + name.ToLower() + "ButtonText", button.transform.Find("Text").GetComponent<Text>());
-                    }
+                    LobbyScene.AddMessagePopUp(panel);
                     break;
             }
             if (screenName != InGameScreens.Connecting && screenName != InGameScreens.Loading && screenName != InGameScreens.Message)
