@@ -3,10 +3,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -71,6 +73,11 @@ public sealed class ServerFixture : IDisposable
             : http.PostAsync("http://" + ServerHost + ":3038" + path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
         return response.Content.ReadAsStringAsync().Result;
     }
+
+    /// <summary>The server's whole state (users, rooms, requests, sockets) from its test-only path.</summary>
+    public static JToken State() => JObject.Parse(Admin("/admin/state"))["data"];
+
+    public static JToken User(string mobile) => State()["users"].First(u => (string)u["mobile"] == mobile);
 
     static long nextMobile = 8000000000L + Environment.ProcessId % 100000 * 10000;
 

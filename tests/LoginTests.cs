@@ -7,6 +7,7 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static ServerFixture;
 
 [Collection("game")]
 public class LoginTests
@@ -14,10 +15,6 @@ public class LoginTests
     const string Panel = "Canvas/Login/LoginPanel/";
     const string SignUp = "Canvas/Login/SignUpPanel/";
     const string Balance = "Canvas/Lobby/Header/Balance";
-
-    static JToken State() => JObject.Parse(ServerFixture.Admin("/admin/state"))["data"];
-
-    static JToken User(string mobile) => State()["users"].First(u => (string)u["mobile"] == mobile);
 
     [Fact]
     public void SeededUserLogsInAndTheLobbyShowsNameAndBalance()

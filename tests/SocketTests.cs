@@ -8,6 +8,7 @@ using CasinoGames;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static ServerFixture;
 
 [Collection("game")]
 public class SocketTests
@@ -18,8 +19,6 @@ public class SocketTests
     {
         this.server = server;
     }
-
-    static JToken State() => JObject.Parse(ServerFixture.Admin("/admin/state"))["data"];
 
     static string UserId(string mobile) => (string)State()["users"].First(u => (string)u["mobile"] == mobile)["userId"];
 

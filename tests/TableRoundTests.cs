@@ -6,13 +6,13 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static ServerFixture;
 
 /// <summary>The table as its user reaches it from the lobby, and the server's view of it (shared with BetTests).</summary>
 public static class TableDriver
 {
-    public static JToken State() => JObject.Parse(ServerFixture.Admin("/admin/state"))["data"];
 
-    public static double Wallet(string mobile) => (double)State()["users"].First(u => (string)u["mobile"] == mobile)["totalWallet"];
+    public static double Wallet(string mobile) => (double)User(mobile)["totalWallet"];
 
     public static JToken Room(int roomId) => State()["rooms"].First(r => (int)r["roomId"] == roomId);
 

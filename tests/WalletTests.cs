@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static ServerFixture;
 
 [Collection("game")]
 public class WalletTests
@@ -16,10 +17,6 @@ public class WalletTests
     const string Balance = "Canvas/Lobby/Header/Balance";
     const string Pay = "Canvas/AddCash/PaymentStep/";
     const string Withdraw = "Canvas/Withdraw/";
-
-    static JToken State() => JObject.Parse(ServerFixture.Admin("/admin/state"))["data"];
-
-    static JToken User(string mobile) => State()["users"].First(u => (string)u["mobile"] == mobile);
 
     /// <summary>Waits for the message popup to say this, then closes it.</summary>
     static void Message(string text)
