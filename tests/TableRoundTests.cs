@@ -11,7 +11,6 @@ using static ServerFixture;
 /// <summary>The table as its user reaches it from the lobby, and the server's view of it (shared with BetTests).</summary>
 public static class TableDriver
 {
-
     public static double Wallet(string mobile) => (double)User(mobile)["totalWallet"];
 
     public static JToken Room(int roomId) => State()["rooms"].First(r => (int)r["roomId"] == roomId);
