@@ -175,7 +175,7 @@ public static class TableScene
                     Label("Text", panel.transform, "Pick a chip, place it on the table and submit before the time runs out.");
                     break;
                 case InGameScreens.Rules:
-                    Label("Text", panel.transform, "A win pays the bet on the winning spot times the number of spots it covers.");
+                    Label("Text", panel.transform, "A winning bet pays its stake times the spots on the table divided by the numbers it covers, rounded down.");
                     break;
                 case InGameScreens.History:
                     Set(history, "_localHistoryParent", Obj("Rows", panel.transform).transform);

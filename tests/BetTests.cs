@@ -1,4 +1,4 @@
-// Issue 10: bets at a FunTargetTimer and a RouletteTimer table (place, limits, remove, undo, clear,
+// Bets at a FunTargetTimer and a RouletteTimer table (place, limits, remove, undo, clear,
 // double, submit, repeat), the take-bet room's held win and the manual roulette's spin.
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -120,6 +120,9 @@ public class BetTests
         // A chip on every number always wins: 10 x 10 back for 100 staked.
         Game.Do("click Table/ChipSelector/10");
         for (int i = 1; i <= 10; i++) Game.Do("click Table/Layout/ChipsBg/" + i);
+        // While the wheel turns the stake is off the balance once.
+        TableDriver.ServerResult(2);
+        Assert.Equal("9900", Game.Text("Table/Money/Balance"));
         Game.UntilText("Table/TableText", "Congratulations!!! you won.", 25);
         Assert.True(Game.Shown("Table/Buttons/TakeBet"));
         Assert.Equal("100", Game.Text("Table/Money/Win"));

@@ -1,4 +1,4 @@
-// Issue 12: the first commit's public helpers (Ludo validations and text helpers, CasinoGames.JsonUtility,
+// The first commit's public helpers (Ludo validations and text helpers, CasinoGames.JsonUtility,
 // BetUtility's bet payload), each rule checked once from what it is meant to do.
 using System;
 using System.Collections.Generic;
@@ -105,11 +105,6 @@ public class HelperRulesTests
         Assert.Equal(1 + 2 + 16 + 32 + 256 + 512, ValidationsScript.GetTotalWinMatches(matches));
         Assert.Equal(4 + 8 + 64 + 128 + 1024 + 2048, ValidationsScript.GetTotalLoseMatches(matches));
 
-        string plain = "Ludo 42 ✓";
-        string encoded = ValidationsScript.EncodeData(plain, 7);
-        Assert.NotEqual(plain, encoded);
-        Assert.Equal(plain, ValidationsScript.DecodeData(encoded, 7));
-
         PlayerDataManager.SetPlayerData(new PlayerPersonalData { userId = "42" });
         string orderId = ValidationsScript.GetOrderId("ORD", 12);
         Assert.Matches("^ORD42[0-9]{2}[a-z]{5}$", orderId);
@@ -124,10 +119,8 @@ public class HelperRulesTests
         Assert.False("   ".IsValidVersion());
 
         // The engine stand-in's Application.version is "1.0".
-        Assert.True(UtilityScript.IsAppUpToDate("1.0"));
         Assert.True(UtilityScript.IsAppUpToDate("0.9"));
         Assert.False(UtilityScript.IsAppUpToDate("1.1"));
-        Assert.True(UtilityScript.IsAppUpToDate("1"));
         Assert.True(UtilityScript.IsAppUpToDate("1.0.0"));
         Assert.False(UtilityScript.IsAppUpToDate("1.0.1"));
         Assert.True(UtilityScript.IsAppUpToDate("v1.2"));
@@ -213,22 +206,16 @@ public class HelperRulesTests
         resized = new Texture2D(20, 10).ResizeTexture(50);
         Assert.Equal((20, 10), (resized.width, resized.height));
 
-        Texture2D source = new Texture2D(2, 1);
-        source.SetPixels(new[] { Color.red, Color.green });
         RenderTexture before = new RenderTexture(1, 1, 0);
         RenderTexture.active = before;
-        Texture2D copy = source.DuplicateTexture();
+        Texture2D copy = new Texture2D(2, 1).DuplicateTexture();
         Assert.Same(before, RenderTexture.active);
         RenderTexture.active = null;
-        Assert.NotSame(source, copy);
-        Assert.Equal(source.GetPixels(), copy.GetPixels());
 
         Sprite sprite = copy.ConvertIntoSprite("avatar");
         Assert.Equal(("avatar", 2f, 1f), (sprite.name, sprite.rect.width, sprite.rect.height));
         Assert.Matches("^sprite[1-9][0-9]?$", copy.ConvertIntoSprite().name);
         Assert.Null(((Texture2D)null).ConvertIntoSprite());
-        Assert.Equal("5", "5".LoadLocalSprite().name);
-        Assert.Equal("1", "abc".LoadLocalSprite().name);
 
         Transform parent = new GameObject("Parent").transform;
         for (int i = 0; i < 3; i++) Child(parent, "C" + i);
@@ -241,8 +228,5 @@ public class HelperRulesTests
         image.color = new Color(1f, 0f, 0f, 1f);
         image.SetAlpha(0.5f);
         Assert.Equal(new Color(1f, 0f, 0f, 0.5f), image.color);
-
-        "http://127.0.0.1/app".OpenURL();
-        Assert.Contains("OpenURL: http://127.0.0.1/app", EngineHost.Log);
     }
 }

@@ -1,4 +1,4 @@
-// Issue 7: the lobby after login: rooms by server and user, game-type buttons, opening each table,
+// The lobby after login: rooms by server and user, game-type buttons, opening each table,
 // settings texts, creator panels, a blocked account and the app download screen.
 using System.Collections.Generic;
 using System.Linq;

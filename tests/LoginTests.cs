@@ -1,4 +1,4 @@
-// Issue 6: log in, sign up, remember me, log out and the balance refresh, driven from the login
+// Log in, sign up, remember me, log out and the balance refresh, driven from the login
 // screen against the server stand-in.
 using System;
 using System.Linq;
@@ -71,8 +71,11 @@ public class LoginTests
     public void RememberMeFillsTheFieldsAfterARestartAndOnlyThen()
     {
         string mobile = ServerFixture.NewUser();
-        PlayerPrefs.DeleteAll();
-        Game.Login(mobile);
+        // A login with the box unticked forgets what an earlier run remembered.
+        Game.Start();
+        if (Game.Shown(Panel + "RememberMe/Tick")) Game.Do("click " + Panel + "RememberMe");
+        Game.Do("type " + Panel + "UserName " + mobile, "type " + Panel + "Password pass123", "click " + Panel + "Login");
+        Game.Until(() => Game.Shown("Canvas/Lobby") && !Game.Shown("Canvas/Login"), 10, "lobby");
         Game.Start();
         Game.Do("wait 0.3");
         Assert.Equal("", Game.Text(Panel + "UserName"));

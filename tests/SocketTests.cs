@@ -1,4 +1,4 @@
-// Issue 11: SocketController's jobs against the server stand-in: the socket login after the HTTP
+// SocketController's jobs against the server stand-in: the socket login after the HTTP
 // login, joining and leaving a table, reconnecting after the server goes or the app resumes (with
 // the bets the server holds shown again), giving up after ten seconds, "Please Login again",
 // update-event and a refused socket login.
@@ -116,6 +116,23 @@ public class SocketTests
         Game.Do("pause", "resume");
         Game.Until(() => Game.Shown("Table/Connecting"), 3, "Connecting shown");
         UntilBetShownAgain(id);
+    }
+
+    [Fact]
+    public void ResumeTakesOffChipsNotSentAndShowsTheServersBalance()
+    {
+        string mobile = ServerFixture.NewUser();
+        string id = UserId(mobile);
+        Game.Login(mobile);
+        EnterTable("FunGames", "FunTargetTimer");
+        // This table sends chips only with Submit: the server holds none of these.
+        Game.Until(() => CountDown() >= 5, 20, "betting");
+        Game.Do("click Table/ChipSelector/10", "click Table/Layout/3", "pause", "resume");
+        Game.Until(() => Game.Shown("Table/Connecting"), 3, "Connecting shown");
+        Game.Until(() => Session(id, 1), 10, "socket back in room 1");
+        Game.Do("wait 1");
+        Assert.Equal("0", Game.Text("Table/Money/TotalBet"));
+        Assert.Equal("10000", Game.Text("Table/Money/Balance"));
     }
 
     [Fact]

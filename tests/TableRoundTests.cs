@@ -1,5 +1,6 @@
-// Issue 9: a table follows the server's rounds (countdown, betting closes, the result on the scene's
+// A table follows the server's rounds (countdown, betting closes, the result on the scene's
 // animator, win or lose, history, close), at a wheel table, FunTarget, AndarBahar and a race table.
+using System;
 using System.Diagnostics;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -26,7 +27,7 @@ public static class TableDriver
     public static int CountDown() => int.TryParse(Game.Text("Table/CountDown"), out int n) ? n : -1;
 
     /// <summary>A fresh user logs in, picks the game family and the room in the lobby and waits for the table.</summary>
-    public static string Enter(string family, string room, string fields = "\"totalWallet\":10000")
+    public static string Enter(string family, string room, string fields = "\"totalWallet\":10000", Func<bool> joinWhen = null)
     {
         string mobile = ServerFixture.NewUser(fields);
         Game.Login(mobile);
@@ -34,6 +35,7 @@ public static class TableDriver
         // A user takes a moment in the lobby: the game drops a join sent within its first second
         // (SocketController.SendJoiningRequest), and the host's clock starts at Game.Start.
         Game.Do("wait 1");
+        if (joinWhen != null) Game.Until(joinWhen, 20, "time to join");
         Game.Do("click Canvas/Lobby/GameTypes/" + family, "click Canvas/Lobby/Rooms/" + room);
         Game.Until(() => !string.IsNullOrEmpty(Game.Text("Table/Money/Balance")), 10, room + " table");
         return mobile;
@@ -89,11 +91,17 @@ public class TableRoundTests
             Game.Do("click " + bets[0].path);
             Assert.Equal(balance, Game.Text("Table/Money/Balance"));
         }
+        string previous = Game.Text("Table/LastResults/1");
         string number = TableDriver.ServerResult(roomId);
         double stake = 10 * bets.Length;
         double win = bets.Any(b => b.number == number) ? 10 * positions : 0;
         // Andar Bahar deals until the open card's rank turns up: a long deal outlasts the 5 s result.
-        Game.UntilText(resultPath, number, 12);
+        // A race keeps the previous history row until it has run.
+        Game.Until(() =>
+        {
+            if (Game.Shown("Table/Race/Running")) Assert.Equal(previous, Game.Text("Table/LastResults/1"));
+            return Game.Text(resultPath) == number;
+        }, 12, resultPath + " == " + number);
         Game.UntilText("Table/TableText", win > 0 ? Won : minBetText, 5);
         // A lost round's minimum-bet text comes back with the result, not with the next betting window.
         if (win == 0) Assert.Equal("result", (string)TableDriver.Room(roomId)["state"]);
@@ -177,6 +185,18 @@ public class TableRoundTests
             zero ? "" : n <= 12 ? "1-12" : n <= 24 ? "13-24" : "25-36", zero ? "" : "Col " + (n % 3 == 0 ? 3 : n % 3) };
         Assert.Equal(expected, new[] { "NumberText", "OddEventText", "Result", "Result (1)", "Col" }.Select(t => Game.Text("Table/JackpotWin/" + t)));
         Assert.Equal(zero ? Color.green : red ? Color.red : Color.black, EngineHost.Find("Table/JackpotWin/ColorImg").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void JoiningLateInTheResultShowsTheServersBalance()
+    {
+        // Past the result's first two seconds no wheel plays: the table shows the wallet at once.
+        TableDriver.Enter("RouletteGames", "GoldenJackpot", joinWhen: () => TableDriver.Room(10) is JToken r
+            && (string)r["state"] == "result" && (int)r["remainingTime"] == 2);
+        Game.Until(() => Game.Text("Table/Header/HandId") != "", 3, "join handled");
+        Game.Do("wait 0.2");
+        Assert.Equal("result", (string)TableDriver.Room(10)["state"]);
+        Assert.Equal("10000", Game.Text("Table/Money/Balance"));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Issue 8: the wallet screens (add cash, quick cash, withdraw, referral), share and change password,
+// The wallet screens (add cash, quick cash, withdraw, referral), share and change password,
 // driven from the lobby; their effects checked in the game and in the server's state.
 using System;
 using System.IO;

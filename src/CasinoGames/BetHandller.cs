@@ -889,8 +889,7 @@ namespace CasinoGames
             }
 
             // Every betNumber must parse as an integer or int.Parse throws. Numbers 5 and below
-            // count as upper and numbers above 5 as lower. The balance is charged by totalAmt, not
-            // by how many places actually matched.
+            // count as upper and numbers above 5 as lower.
             for (int i = 0; i < _betData.Count; i++)
             {
                 int num = int.Parse(_betData[i].betNumber);
@@ -901,8 +900,7 @@ namespace CasinoGames
             }
 
             // The per-place PlaceBet calls above do not touch the balance, so the whole amount is
-            // deducted here in one step. If fewer places matched than Count / 2, the charge and
-            // the chips on the table differ.
+            // deducted here in one step.
             GetBalanceUI().OnPlaceBet(totalAmt);
             UpdateButtons();
         }

@@ -33,8 +33,8 @@ namespace CasinoGames
 
         /// <summary>
         /// Asks the server for the last results of this room (in manual mode, the player's own
-        /// spins). A fetch made for a result is shown only once the wheel has stopped, so the row
-        /// does not give the number away.
+        /// spins). A fetch made for a result is shown only once the wheel or the race has stopped,
+        /// so the row does not give the number away.
         /// </summary>
         public void FetchHistory(bool isResult = false)
         {
@@ -95,6 +95,17 @@ namespace CasinoGames
             if (isResult && FunTargetTimerWheelController.instance != null)
             {
                 yield return new WaitUntil(() => !FunTargetTimerWheelController.instance.IsWheelAnimationRunning());
+            }
+            if (isResult)
+            {
+                foreach (ResultAnimation resultAnimation in new ResultAnimation[] { BullRaceAnimationManager.instance,
+                    CarRaceAnimationController.instance, PingPongResultUiManager.instance })
+                {
+                    if (resultAnimation != null)
+                    {
+                        yield return new WaitUntil(() => !resultAnimation.IsAnimationRunning());
+                    }
+                }
             }
             _historyData = historyData;
             ShowHistory();

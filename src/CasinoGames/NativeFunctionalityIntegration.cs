@@ -4,8 +4,9 @@ using UnityEngine;
 namespace CasinoGames
 {
     /// <summary>
-    /// Native share and photo gallery. On this desktop build sharing puts the text on the
-    /// clipboard, and the gallery answer comes from the host (OnPhotoPicked).
+    /// Stand-in for the device's native share sheet and photo gallery, which a desktop build does
+    /// not have: sharing puts the text on the clipboard, and the gallery answer comes from the
+    /// host (OnPhotoPicked).
     /// </summary>
     public class NativeFunctionalityIntegration
     {

@@ -20,6 +20,14 @@ namespace CasinoGames
 
         private IEnumerator _resultRoutine;
 
+        /// <summary>
+        /// True from the start of the animation until the result is shown.
+        /// </summary>
+        public bool IsAnimationRunning()
+        {
+            return _resultRoutine != null;
+        }
+
         protected void PlayResult(ResultData resultData, Action<ResultData> callBack)
         {
             if (_resultRoutine != null)

@@ -42,14 +42,12 @@ public class WebServices : MonoBehaviour
 
     public APIDetails SendWebRequest(RequestParameters requestParameters)
     {
-        APIDetails apiDetails = new APIDetails(requestParameters.requestKey, requestParameters.url);
-        // The token goes only to our own API host, never to other addresses given by SetURL.
-        string token = PlayerDataManager.IS_LOGED_IN && requestParameters.url.StartsWith(WebConstants.API_URL) ? PlayerDataManager.GetPlayerData().token : null;
-        _ = SendAsync(requestParameters, apiDetails, token);
-        return apiDetails;
+        string token = PlayerDataManager.IS_LOGED_IN ? PlayerDataManager.GetPlayerData().token : null;
+        _ = SendAsync(requestParameters, token);
+        return new APIDetails();
     }
 
-    private async Task SendAsync(RequestParameters requestParameters, APIDetails apiDetails, string token)
+    private async Task SendAsync(RequestParameters requestParameters, string token)
     {
         ResponseData responseData = new ResponseData(requestParameters.requestKey);
         bool isTexture = requestParameters.requestMethod == WebRequestMethod.GetTexture;
@@ -120,8 +118,6 @@ public class WebServices : MonoBehaviour
             {
                 Debug.LogWarning(requestParameters.requestKey + " " + requestParameters.url + " : " + responseData.errorMessage);
             }
-            apiDetails.isDone = true;
-            apiDetails.responseData = responseData;
             requestParameters.callBack?.Invoke(responseData);
         });
     }
@@ -271,16 +267,6 @@ public class ResponseData
 /// </summary>
 public class APIDetails
 {
-    public WebRequestKey requestKey;
-    public string url;
-    public bool isDone;
-    public ResponseData responseData;
-
-    public APIDetails(WebRequestKey requestKey, string url)
-    {
-        this.requestKey = requestKey;
-        this.url = url;
-    }
 }
 
 public enum WebRequestKey

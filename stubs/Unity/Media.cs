@@ -55,38 +55,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Rows from the bottom row up, as Unity returns them.</summary>
-        public Color[] GetPixels()
-        {
-            var colors = new Color[width * height];
-            for (int y = 0; y < height; y++)
-            {
-                for (int x = 0; x < width; x++)
-                {
-                    int i = Index(x, y);
-                    colors[y * width + x] = new Color(pixels[i] / 255f, pixels[i + 1] / 255f, pixels[i + 2] / 255f, pixels[i + 3] / 255f);
-                }
-            }
-            return colors;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-            for (int y = 0; y < height; y++)
-            {
-                for (int x = 0; x < width; x++)
-                {
-                    Color c = colors[y * width + x];
-                    int i = Index(x, y);
-                    pixels[i] = B(c.r);
-                    pixels[i + 1] = B(c.g);
-                    pixels[i + 2] = B(c.b);
-                    pixels[i + 3] = B(c.a);
-                }
-            }
-        }
-
         internal bool Load(byte[] data)
         {
             ImageResult image;

@@ -172,15 +172,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) => Get(key) != null;
 
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Data.RemoveAll();
-                Save();
-            }
-        }
-
         public static void Save()
         {
             lock (gate) File.WriteAllText(file ?? Path.Combine(Home, ".casino-playerprefs.json"), Data.ToString(Formatting.Indented));

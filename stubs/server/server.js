@@ -1,10 +1,10 @@
 // Stand-in for the game's server (the real one cannot be had here): the HTTP API on 127.0.0.1:3038
 // and the Socket.IO game server on 127.0.0.1:3039 that the Unity client talks to. Users, wallets,
-// rooms and rounds live in memory, seeded from seed.json beside this file. Wire shapes follow
-// CONTRACT.md ("Wire protocol decisions") and GAPS.md section 8.
+// rooms and rounds live in memory, seeded from seed.json beside this file. Wire shapes follow what
+// the client's code sends and reads.
 //
-// Env: API_PORT (3038), SOCKET_PORT (3039), BETTING_SECONDS (20), STOP_SECONDS (3),
-// RESULT_SECONDS (10), SEED_FILE (./seed.json), STATE_FILE (none).
+// Env: HOST (127.0.0.1), BETTING_SECONDS (20), STOP_SECONDS (3), RESULT_SECONDS (10),
+// SEED_FILE (./seed.json), STATE_FILE (none).
 //
 // With STATE_FILE set, the state (users, tokens, cash and withdraw requests, settings, and each
 // room's hand, players' held bets and results) is written to that JSON file after every change and
@@ -24,8 +24,8 @@ const crypto = require('crypto');
 const { Server } = require('socket.io');
 
 const HOST = process.env.HOST || '127.0.0.1';
-const API_PORT = Number(process.env.API_PORT || 3038);
-const SOCKET_PORT = Number(process.env.SOCKET_PORT || 3039);
+const API_PORT = 3038;
+const SOCKET_PORT = 3039;
 const LEN = {
     betting: Number(process.env.BETTING_SECONDS || 20),
     stopbetting: Number(process.env.STOP_SECONDS || 3),
@@ -133,7 +133,7 @@ function roomView(r) {
 }
 
 // ---------- bets ----------
-// A bet map (GAPS 8.1) as a list of {amount, numbers}: "<type>": [{"<pos>": amt}] or
+// A bet map (the client's bet payload) as a list of {amount, numbers}: "<type>": [{"<pos>": amt}] or
 // [{"<amt>": [n1, n2]}], or "<type>": amt for an outside bet (only type "0" in simple tables).
 function betItems(bets) {
     const items = [];
@@ -236,13 +236,15 @@ function tableMessage(rs, remainingTime, totalTime) {
     };
 }
 
-// What the server holds for a player in a room (GAPS 8.1 playerObj). During betting the wallet is
-// sent without the held stake taken off, because the client subtracts bet.totalBet itself when it
-// restores the stored bets (BetHandller.ShowLastBet, only while remainingTime > betLockTime, which
-// is 0); otherwise it is the real balance.
-function playerObj(rs, u, pr) {
+// What the server holds for a player in a room (the client's playerObj). While the client
+// restores the stored bets with a balance, which is during betting and in take-bet rooms at any
+// time, it subtracts bet.totalBet itself as long as the remaining time it was sent is above
+// betLockTime (0) (BetHandller.ShowLastBet), so the wallet is then sent without the held stake
+// taken off; otherwise it is the real balance.
+function playerObj(rs, u, pr, remainingTime) {
     const room = rs.room;
     const pending = room.isTakeBet && pr.pendingWin > 0;
+    const addStake = (rs.state === 'betting' || room.isTakeBet) && remainingTime > 0;
     const obj = {
         roulleteRoomId: room.roulleteRoomId,
         storedTotalBet: pr.stake,
@@ -251,7 +253,7 @@ function playerObj(rs, u, pr) {
         historyOfBets: pr.history,
         gameId: pending ? pr.winGameId : rs.gameId,
         handId: rs.handId,
-        wallet: { totalWallet: rs.state === 'betting' && remaining(rs) > 0 ? u.totalWallet + pr.stake : u.totalWallet },
+        wallet: { totalWallet: addStake ? u.totalWallet + pr.stake : u.totalWallet },
         winAmount: room.isTakeBet ? pr.pendingWin : (pr.lastGameId === rs.gameId ? pr.lastWin : 0),
         bet: { totalBet: pr.stake },
         storedBets: pr.bets || {},
@@ -286,9 +288,9 @@ function startState(rs, state, sameHand) {
         const u = socketUser(s);
         // The stopbetting message carries what the server holds for each player (data.playerObj,
         // handled before the state): the client clears its bet total there unless it shows stored bets.
-        if (state === 'stopbetting' && u) s.emit('tableMessage', Object.assign({}, msg, { data: Object.assign({ playerObj: playerObj(rs, u, playerInRoom(rs, u.userId)) }, msg.data) }));
+        if (state === 'stopbetting' && u) s.emit('tableMessage', withPlayerObj(msg, rs, u));
         else s.emit('tableMessage', msg);
-        if (state === 'result' && u) s.emit('playerObj', playerObj(rs, u, playerInRoom(rs, u.userId)));
+        if (state === 'result' && u) s.emit('playerObj', playerObj(rs, u, playerInRoom(rs, u.userId), LEN[state]));
     }
     setTimeout(() => startState(rs, NEXT[state]), LEN[state] * 1000);
 }
@@ -489,9 +491,16 @@ function socketUser(socket) {
     return userOfToken(socket.handshake.query.token);
 }
 
+// A table message with the player's playerObj in its data: the client handles it after the room
+// details and state and before the round's branches, so a late join's result and a resume's first
+// countdown tick find the wallet already stored.
+function withPlayerObj(msg, rs, u) {
+    return Object.assign({}, msg, { data: Object.assign({ playerObj: playerObj(rs, u, playerInRoom(rs, u.userId), msg.data.time.remainingTime) }, msg.data) });
+}
+
 function sendRoomState(socket, rs, u) {
-    if (rs.room.roulleteRoomId !== MANUAL_ROOM) socket.emit('tableMessage', tableMessage(rs, remaining(rs), LEN[rs.state]));
-    socket.emit('playerObj', playerObj(rs, u, playerInRoom(rs, u.userId)));
+    if (rs.room.roulleteRoomId !== MANUAL_ROOM) socket.emit('tableMessage', withPlayerObj(tableMessage(rs, remaining(rs), LEN[rs.state]), rs, u));
+    else socket.emit('playerObj', playerObj(rs, u, playerInRoom(rs, u.userId), 0));
 }
 
 function placeBet(u, p, event) {
@@ -531,7 +540,7 @@ function playManual(socket, u, p) {
     pr.results.unshift(entry);
     pr.results.length = Math.min(pr.results.length, 50);
     const msg = tableMessage(rs, LEN.result, LEN.result);
-    const obj = playerObj(rs, u, pr);
+    const obj = playerObj(rs, u, pr, LEN.result);
     msg.data.playerObj = obj;
     msg.playerObj = obj;
     socket.emit('tableMessage', msg);
