@@ -124,9 +124,10 @@ public static class Game
     }
 
     /// <summary>Starts the game and logs in from the login screen, as the user does.</summary>
-    public static void Login(string mobile, string password = "pass123")
+    /// <summary>Logs in from the login screen, after a fresh start unless the game is already on it.</summary>
+    public static void Login(string mobile, string password = "pass123", bool start = true)
     {
-        Start();
+        if (start) Start();
         Do("type Canvas/Login/LoginPanel/UserName " + mobile, "type Canvas/Login/LoginPanel/Password " + password, "click Canvas/Login/LoginPanel/Login");
         Until(() => !Shown("Canvas/Login") && Shown("Canvas/Lobby"), 10, "lobby after login");
     }

@@ -74,8 +74,7 @@ public class LoginTests
         // A login with the box unticked forgets what an earlier run remembered.
         Game.Start();
         if (Game.Shown(Panel + "RememberMe/Tick")) Game.Do("click " + Panel + "RememberMe");
-        Game.Do("type " + Panel + "UserName " + mobile, "type " + Panel + "Password pass123", "click " + Panel + "Login");
-        Game.Until(() => Game.Shown("Canvas/Lobby") && !Game.Shown("Canvas/Login"), 10, "lobby");
+        Game.Login(mobile, start: false);
         Game.Start();
         Game.Do("wait 0.3");
         Assert.Equal("", Game.Text(Panel + "UserName"));

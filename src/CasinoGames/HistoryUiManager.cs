@@ -92,12 +92,12 @@ namespace CasinoGames
 
         IEnumerator WaitAndShowHistory(List<HistoryData> historyData, bool isResult)
         {
-            if (isResult && FunTargetTimerWheelController.instance != null)
-            {
-                yield return new WaitUntil(() => !FunTargetTimerWheelController.instance.IsWheelAnimationRunning());
-            }
             if (isResult)
             {
+                if (FunTargetTimerWheelController.instance != null)
+                {
+                    yield return new WaitUntil(() => !FunTargetTimerWheelController.instance.IsWheelAnimationRunning());
+                }
                 foreach (ResultAnimation resultAnimation in new ResultAnimation[] { BullRaceAnimationManager.instance,
                     CarRaceAnimationController.instance, PingPongResultUiManager.instance })
                 {
