@@ -87,10 +87,10 @@ public class BetTests
         TableDriver.UntilBetting(6);
         // The join's player object (it sets the balance) comes a moment after the countdown.
         Game.Do("wait 0.5", "click Table/ChipSelector/10");
-        // A chip of 10 on each number of the group (BetHandller: halves 1-5 and 6-10, colours red 1,3,7,9, green 5,10, black 2,4,6,8).
+        // A chip of 10 on each number of the group (BetHandller: upper 1-6, lower 7-10, colours red 1,3,7,9, green 5,10, black 2,4,6,8).
         var groups = new (string button, int[] spots)[]
         {
-            ("Odd", new[] { 1, 3, 5, 7, 9 }), ("Even", new[] { 2, 4, 6, 8, 10 }), ("Upper", new[] { 1, 2, 3, 4, 5 }), ("Lower", new[] { 6, 7, 8, 9, 10 }),
+            ("Odd", new[] { 1, 3, 5, 7, 9 }), ("Even", new[] { 2, 4, 6, 8, 10 }), ("Upper", new[] { 1, 2, 3, 4, 5, 6 }), ("Lower", new[] { 7, 8, 9, 10 }),
             ("Red", new[] { 1, 3, 7, 9 }), ("Green", new[] { 5, 10 }), ("Black", new[] { 2, 4, 6, 8 }),
         };
         foreach (var (button, spots) in groups)
@@ -117,9 +117,10 @@ public class BetTests
     {
         string mobile = TableDriver.Enter("FunGames", "FunTarget");
         TableDriver.UntilBetting(4);
-        // A chip on every number always wins: 10 x 10 back for 100 staked.
-        Game.Do("click Table/ChipSelector/10");
-        for (int i = 1; i <= 10; i++) Game.Do("click Table/Layout/ChipsBg/" + i);
+        // A chip on every number always wins: 10 x 10 back for 100 staked. Each chip goes to the
+        // server at once, with the total charged for the whole group.
+        Game.Do("click Table/ChipSelector/10", "click Table/Buttons/Upper", "click Table/Buttons/Lower");
+        Game.Until(() => (double?)TableDriver.Player(mobile, 2)["totalBetAmount"] == 100, 3, "the server's total 100");
         // While the wheel turns the stake is off the balance once.
         TableDriver.ServerResult(2);
         Assert.Equal("9900", Game.Text("Table/Money/Balance"));

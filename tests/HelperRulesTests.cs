@@ -109,6 +109,7 @@ public class HelperRulesTests
         string orderId = ValidationsScript.GetOrderId("ORD", 12);
         Assert.Matches("^ORD42[0-9]{2}[a-z]{5}$", orderId);
         Assert.Matches("^ORD42[a-z]{2}$", ValidationsScript.GetOrderId("ORD", 7));
+        Assert.Equal("ORD42", ValidationsScript.GetOrderId("ORD"));
     }
 
     [Fact]
@@ -151,6 +152,15 @@ public class HelperRulesTests
         string payload = spots.ParseBetIntoServerReadableForm(Scenes.RouletteTimer, 115);
         Assert.Equal("{\"roomId\":6,\"totalBetAmount\":115.0,\"bets\":{\"0\":[{\"17\":15}],\"4\":[{\"20\":[1,2]}],\"7\":50,\"31\":30}}", payload);
         AssertSameBets(spots, BetUtility.ParseServerGivenBetData(JsonMapper.ToObject(payload)["bets"]));
+
+        // Two spots of one outside type go out as that type's one amount: the two added up.
+        Transform twelves = Child(new GameObject("Twelves").transform, "SpecialBets");
+        Child(twelves, "1_2_3_4_5_6_7_8_9_10_11_12");
+        Child(twelves, "1st Twelve");
+        List<BetData> dozens = BetUtility.InitialiszeRouletteTable(twelves.parent);
+        dozens[0].OnClickOnPlaceBet(50);
+        dozens[1].OnClickOnPlaceBet(25);
+        Assert.Equal("{\"roomId\":6,\"totalBetAmount\":75.0,\"bets\":{\"7\":75}}", dozens.ParseBetIntoServerReadableForm(Scenes.RouletteTimer, 75));
 
         Transform funTable = new GameObject("FunTable").transform;
         for (int i = 1; i <= 4; i++) Child(funTable, "B" + i).gameObject.AddComponent<BetButtonScript>();

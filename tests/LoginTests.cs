@@ -108,8 +108,8 @@ public class LoginTests
         Game.Until(oneLoggedIn, 10, "one socket logged in");
 
         Game.Do("click Canvas/Lobby/Header/Menu", "click Canvas/Lobby/MenuPanel/Logout");
-        // The login screen is drawn over the lobby (a later Canvas child).
         Assert.True(Game.Shown(Panel + "Login"));
+        Assert.False(Game.Shown("Canvas/Lobby"));
         Game.Until(() => !State()["sockets"].Any(s => (string)s == userId), 10, "socket closed");
         Game.UntilText("Canvas/Message/Text", "Logout successful");
     }

@@ -39,7 +39,9 @@ public class WalletTests
         string png = Path.Combine(Path.GetTempPath(), "casino-shot-" + Guid.NewGuid().ToString("N") + ".png");
         File.WriteAllBytes(png, new Texture2D(4, 3).EncodeToPNG());
         Login(mobile);
-        Game.Do("click " + Wallet, "click " + Wallet + "/WalletDropDown/Recharge", "click Canvas/AddCash/AmountStep/Presets/500");
+        Game.Do("click " + Wallet, "click " + Wallet + "/WalletDropDown/Recharge", "type Canvas/AddCash/AmountStep/Amount abc", "click Canvas/AddCash/AmountStep/Add");
+        Message("Please enter valid amount to add.");
+        Game.Do("click Canvas/AddCash/AmountStep/Presets/500");
         Assert.Equal("500", Game.Text("Canvas/AddCash/AmountStep/Amount"));
         Game.Do("click Canvas/AddCash/AmountStep/Add");
         Assert.Equal("500 Rs.", Game.Text(Pay + "AmountText"));
@@ -85,9 +87,9 @@ public class WalletTests
 
         Game.Do("type " + quick + "AmountField 20000", "click " + quick + "Withdraw");
         Message("Entered amount is greater than available balance");
-        Game.Do("type " + quick + "AmountField 300", "click " + quick + "Withdraw");
+        Game.Do("type " + quick + "AmountField 300.5", "click " + quick + "Withdraw");
         Message("Withdraw request sent");
-        Game.UntilText(Balance, "9700");
+        Game.UntilText(Balance, "9699.50");
     }
 
     [Fact]

@@ -780,13 +780,13 @@ namespace CasinoGames
                 return false;
             }
 
-            // A blocked account shows the close-app message but does not return here. Whether
-            // betting is refused then depends only on the flag checks below.
+            // A blocked account shows the close-app message and refuses betting.
             if (PlayerDataManager.GetPlayerData().isAccountBlock)
             {
                 InGameUiManager.instance.ShowMessage(
                     "Your account is blocked by admin, please contact with admin to unlock your account",
                     () => { GameManager.instance.CloseApplicationInLoop(); }, "Ok");
+                return false;
             }
             else if (PlayerDataManager.GetPlayerData().isBetLock)
             {
@@ -878,30 +878,31 @@ namespace CasinoGames
                 return;
             }
 
-            // Integer division happens first: Count / 2 is truncated before multiplying, so 13
-            // places at a selected chip of 5 give 6 * 5 = 30. This total is checked against the
-            // balance and charged once after the loop, not per place.
-            double totalAmt = _betData.Count / 2 * _amountChipsData.selectedAmount;
+            // The selected amount on each matching place. This total is checked against the
+            // balance and charged once before the loop, so the updates that PlaceBet sends in
+            // auto-submit scenes carry it.
+            double totalAmt = _betData.Count(x => (int.Parse(x.betNumber) <= 6) == isUpper) * _amountChipsData.selectedAmount;
             if (_balanceUI.availableBalance < totalAmt)
             {
                 Debug.LogError("You don't have enough chips to bet");
                 return;
             }
 
-            // Every betNumber must parse as an integer or int.Parse throws. Numbers 5 and below
-            // count as upper and numbers above 5 as lower.
+            // The per-place PlaceBet calls below do not touch the balance, so the whole amount is
+            // deducted here in one step.
+            GetBalanceUI().OnPlaceBet(totalAmt);
+
+            // Every betNumber must parse as an integer or int.Parse throws. Numbers 6 and below
+            // count as upper and numbers above 6 as lower.
             for (int i = 0; i < _betData.Count; i++)
             {
                 int num = int.Parse(_betData[i].betNumber);
-                if ((isUpper && num <= 5) || (!isUpper && num > 5))
+                if ((isUpper && num <= 6) || (!isUpper && num > 6))
                 {
                     PlaceBet(_betData[i], _amountChipsData.selectedAmount);
                 }
             }
 
-            // The per-place PlaceBet calls above do not touch the balance, so the whole amount is
-            // deducted here in one step.
-            GetBalanceUI().OnPlaceBet(totalAmt);
             UpdateButtons();
         }
 
@@ -1173,6 +1174,8 @@ namespace CasinoGames
                 return;
             }
 
+            // Charged before the places, so the updates that PlaceBet sends carry the total.
+            GetBalanceUI().OnPlaceBet(totalAmt);
             for (int i = 0; i < _betData.Count; i++)
             {
                 if (arrToUse.Contains(_betData[i].betNumber))
@@ -1181,7 +1184,6 @@ namespace CasinoGames
                 }
             }
 
-            GetBalanceUI().OnPlaceBet(totalAmt);
             UpdateButtons();
         }
 
@@ -1197,8 +1199,8 @@ namespace CasinoGames
                 return;
             }
 
-            // Same truncating half-count as the upper/lower bet: 11 places give 5 times the
-            // selected amount, whatever the real number of odd or even entries.
+            // A truncating half-count: 11 places give 5 times the selected amount, whatever the
+            // real number of odd or even entries.
             double totalAmt = _betData.Count / 2 * _amountChipsData.selectedAmount;
             if (_balanceUI.availableBalance < totalAmt)
             {
@@ -1206,10 +1208,12 @@ namespace CasinoGames
                 return;
             }
 
+            // Charged before the places, so the updates that PlaceBet sends carry the total.
+            GetBalanceUI().OnPlaceBet(totalAmt);
             for (int i = 0; i < _betData.Count; i++)
             {
                 // Any non-numeric betNumber on this table makes int.Parse throw partway through.
-                // By then some chips are already placed, and the balance is not yet charged.
+                // By then some chips are already placed, and the balance is already charged.
                 int num = int.Parse(_betData[i].betNumber);
                 if (num % 2 == 0)
                 {
@@ -1224,7 +1228,6 @@ namespace CasinoGames
                 }
             }
 
-            GetBalanceUI().OnPlaceBet(totalAmt);
             UpdateButtons();
         }
 

@@ -330,11 +330,10 @@ namespace CasinoGames {
                     }
                     else
                     {
-                        // Outside bets send only the first entry's amount; any later entries of
-                        // the same type are not included.
+                        // Outside bets send one amount per type: the entries of that type added up.
                         if (tempList[i].betHistory.Count > 0)
                         {
-                            outObj.Add(serverStr, (long)tempList[i].betHistory[0].betAmount);
+                            outObj.Add(serverStr, (long)tempList[i].betHistory.Sum(x => x.betAmount));
                         }
 
                     }

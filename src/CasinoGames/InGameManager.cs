@@ -235,6 +235,7 @@ namespace CasinoGames
             }
             // Betting stays open only while the remaining time is strictly above betLockTime. With
             // betLockTime 5, a tick showing 6 still allows bets, and a tick showing 5 closes them.
+            bool wasTimeAvailableToBet = _flags.IsTimeAvailableToBet;
             _flags.IsTimeAvailableToBet = m_processTimeData.remainingTime > betLockTime;
             if (!GetFlags().IsRewardAvailableToClaim && !GetFlags().IsBetSubmited)
             {
@@ -250,7 +251,7 @@ namespace CasinoGames
             }
             if (m_processTimeData.remainingTime <= betLockTime)
             {
-                if (GetFlags().IsTimeAvailableToBet)
+                if (wasTimeAvailableToBet)
                 {
                     GetFlags().IsTimeAvailableToBet = false;
                     if (GameManager.instance.GetCurrentScene() == Scenes.FunTarget)

@@ -123,6 +123,11 @@ namespace CasinoGames
             if (coroutine != null)
             {
                 StopCoroutine(coroutine);
+                // A stopped Andar Bahar routine leaves its special child shown.
+                if (BetHandller.instance.GetCurrentScenes() == Scenes.AndarBahar)
+                {
+                    messageStripObj.transform.Find("nomorebets").gameObject.SetActive(false);
+                }
             }
             coroutine = StartCoroutine(WaitAndShowStripMessage(message));
         }

@@ -235,16 +235,16 @@ namespace CasinoGames
                 }
             }
 
-            // int.Parse throws on text that is not a whole number, such as a decimal or a value
-            // past int range.
-            int userInputAmt = 0;
+            // A decimal or a large amount is read as it is; double.Parse throws on text that is
+            // not a number.
+            double userInputAmt = 0;
             if (Application.platform == RuntimePlatform.Android)
             {
-                userInputAmt = int.Parse(_amtField2.text);
+                userInputAmt = double.Parse(_amtField2.text);
             }
             else
             {
-                userInputAmt = int.Parse(_amtField.text);
+                userInputAmt = double.Parse(_amtField.text);
             }
             // Only a client-side check against the cached balance; the server response still
             // decides the outcome.
@@ -275,8 +275,8 @@ namespace CasinoGames
         {
             if (serverResponse.response.Length > 0 && string.IsNullOrEmpty(serverResponse.errorMessage))
             {
-                // Only the desktop amount field is cleared here; the Android field keeps its text.
                 _amtField.text = "";
+                _amtField2.text = "";
 
                 JsonData jsonString = JsonMapper.ToObject(serverResponse.response);
                 if (jsonString["success"].ToString() == "1")
@@ -586,8 +586,7 @@ namespace CasinoGames
         }
 
         /// <summary>
-        /// Screens before the match are closed when isCloseOtherScreens is set, but the loop stops
-        /// at the match, so later screens stay as they were.
+        /// Every other screen is closed when isCloseOtherScreens is set.
         /// </summary>
         public void ToggleScreen(MainMenuScreens screenName, bool isShow, bool isCloseOtherScreens = false, object parameters = null)
         {
@@ -604,7 +603,10 @@ namespace CasinoGames
                         Debug.Log("main menu parameters = " + JsonUtility.ParseIntoString((UpdateAppParameters)parameters));
                         screens[i].screenObject.GetComponent<AppUpdateManager>().DownloadApp(parameters);
                     }
-                    break;
+                    if (!isCloseOtherScreens)
+                    {
+                        break;
+                    }
                 }
                 else
                 {

@@ -184,6 +184,8 @@ namespace CasinoGames
             else
             {
                 Debug.LogError("Unhandled server response found");
+                serverResponse.IsResponseFound(out string error);
+                MainMenuController.instance.ShowMessage(error);
             }
         }
 
@@ -226,8 +228,12 @@ namespace CasinoGames
                         break;
                     }
 
-                    // float.Parse throws on text that is not a number.
-                    addingAmount = float.Parse(addAmountInputField.text);
+                    // Text that is not a number gets a message and the amount step stays.
+                    if (!float.TryParse(addAmountInputField.text, out addingAmount))
+                    {
+                        MainMenuController.instance.ShowMessage("Please enter valid amount to add.");
+                        break;
+                    }
                     TogglePaymentScreen(true);
                     break;
 

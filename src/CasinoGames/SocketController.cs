@@ -517,8 +517,8 @@ namespace CasinoGames
             }
 
             SetSocketState(SocketState.ReConnecting);
-            // The old manager is dropped without Close being called here. Connect then builds a
-            // new one.
+            // The old manager is closed, so its handlers stop; Connect then builds a new one.
+            socketManager?.Close();
             socketManager = null;
             Connect();
 

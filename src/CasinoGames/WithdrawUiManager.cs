@@ -67,17 +67,16 @@ namespace CasinoGames
         }
 
         /// <summary>
-        /// Recomputes the remaining balance and net payout on each edit. int.Parse throws on text
-        /// that is not a whole number, so the input field must restrict entry to integers.
+        /// Recomputes the remaining balance and net payout on each edit. Text that is not a whole
+        /// number, such as a lone minus sign, counts as an empty field.
         /// </summary>
         public void OnAmountChange()
         {
             int withdrawAmount;
             int amount;
 
-            if (!string.IsNullOrEmpty(WithdrawAmtField.text))
+            if (int.TryParse(WithdrawAmtField.text, out withdrawAmount))
             {
-                withdrawAmount = int.Parse(WithdrawAmtField.text);
                 amount = (int)totalAmount;
                 if (withdrawAmount <= (int)totalAmount)  // user enter the amount less than the total amount
                 {
@@ -103,8 +102,8 @@ namespace CasinoGames
             else   //if user remove amount
             {
 
-                // An empty field means nothing is withdrawn: the full balance is shown and the net
-                // payout reads 0.
+                // An empty or unreadable field means nothing is withdrawn: the full balance is shown
+                // and the net payout reads 0.
                 amount = (int)totalAmount;
                 amount -= 0;
                 float total = 0 - 0 * fees;
@@ -127,7 +126,7 @@ namespace CasinoGames
                 MainMenuController.instance.ShowMessage("Please enter amount to withdraw");
                 return;
             }
-            if (int.Parse(WithdrawAmtField.text) > totalAmount)
+            if (!int.TryParse(WithdrawAmtField.text, out int withdrawAmount) || withdrawAmount <= 0 || withdrawAmount > totalAmount)
             {
                 MainMenuController.instance.ShowMessage("Please enter valid amount to withdraw");
                 return;

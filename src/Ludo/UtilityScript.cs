@@ -82,7 +82,7 @@ namespace Ludo
             {
                 parts.Add(reversed[i].ToString());
                 counter++;
-                if (counter >= 3 && i > 0)
+                if (counter >= 3 && i > 0 && reversed[i - 1] != '-')
                 {
                     counter = 0;
                     parts.Add(",");

@@ -443,7 +443,7 @@ namespace Ludo
             string id = "";
             id = prefixName + PlayerDataManager.GetPlayerGameDetails().userId;
             int left = charLimit - id.Length;
-            if (left < -1)
+            if (charLimit > 0 && left < -1 && id.Length >= 7)
             {
                 id = id.Substring(id.Length - 7, 6);
                 left = charLimit - id.Length;

@@ -447,7 +447,7 @@ const api = {
         rooms: [...roomState.values()].map(rs => ({ roomId: rs.room.roulleteRoomId, state: rs.state,
             remainingTime: remaining(rs), handId: rs.handId, gameId: rs.gameId, match: rs.match,
             players: Object.fromEntries([...rs.players].map(([id, p]) => [id,
-                { inRoom: p.inRoom, bets: p.bets, stake: p.stake, lastWin: p.lastWin, pendingWin: p.pendingWin }])) })),
+                { inRoom: p.inRoom, bets: p.bets, stake: p.stake, totalBetAmount: p.totalBetAmount, lastWin: p.lastWin, pendingWin: p.pendingWin }])) })),
     } }),
 };
 api['/auth/inviteUsers/'] = api['/auth/inviteUsers'];
@@ -518,6 +518,7 @@ function placeBet(u, p, event) {
     u.totalWallet += pr.stake - stake;
     pr.stake = stake;
     pr.bets = stake > 0 ? bets : null;
+    pr.totalBetAmount = p.totalBetAmount;   // the client's own total, kept for the tests to read
     return ok('Bet placed', { data: { playerObj: { roulleteRoomId: rs.room.roulleteRoomId, handId: rs.handId,
         wallet: { totalWallet: u.totalWallet }, bet: { totalBet: stake } } } });
 }
