@@ -129,7 +129,8 @@ public class SocketTests
         Game.Until(() => CountDown() >= 5, 20, "betting");
         Game.Do("click Table/ChipSelector/10", "click Table/Layout/3", "pause", "resume");
         Game.Until(() => Game.Shown("Table/Connecting"), 3, "Connecting shown");
-        Game.Until(() => Session(id, 1), 10, "socket back in room 1");
+        // The old socket may still stand in the room for a moment: wait for the new one's messages too.
+        Game.Until(() => Session(id, 1) && !Game.Shown("Table/Connecting"), 10, "socket back in room 1");
         Game.Do("wait 1");
         Assert.Equal("0", Game.Text("Table/Money/TotalBet"));
         Assert.Equal("10000", Game.Text("Table/Money/Balance"));
