@@ -27,30 +27,30 @@ namespace Ludo
         /// </summary>
         public static string GetTableIdText(MatchDetails m_matchDetails)
         {
-            string m_enteryFees = "";
+            string m_tableIdText = "";
             if (m_matchDetails.gameMode == GameMode.PlAY_WITH_COMPUTER)
             {
-                m_enteryFees = "Vs Computer";
-                return m_enteryFees;
+                m_tableIdText = "Vs Computer";
+                return m_tableIdText;
             }
             else if (m_matchDetails.gameMode == GameMode.PlAY_WITH_FRIENDS)
             {
-                m_enteryFees = "Private Table ";
+                m_tableIdText = "Private Table ";
             }
             else if (m_matchDetails.gameMode == GameMode.TOURNAMENT)
             {
-                m_enteryFees = "Tournament ";
+                m_tableIdText = "Tournament ";
             }
             if (m_matchDetails.isQuickMode)
             {
-                m_enteryFees += "Fast ";
+                m_tableIdText += "Fast ";
             }
             else
             {
-                m_enteryFees += "Online ";
+                m_tableIdText += "Online ";
             }
-            m_enteryFees = m_enteryFees + m_matchDetails.tableId + "-" + m_matchDetails.roomId + "  Win Amount : " + m_matchDetails.winnigAmount.MakeString();
-            return m_enteryFees;
+            m_tableIdText = m_tableIdText + m_matchDetails.tableId + "-" + m_matchDetails.roomId + "  Win Amount : " + m_matchDetails.winnigAmount.MakeString();
+            return m_tableIdText;
         }
         /// <summary>
         /// Destroy is deferred to the end of the frame, so childCount and the child indices stay
@@ -74,15 +74,15 @@ namespace Ludo
         /// </summary>
         public static String AddComma(this double m_amount, int minLength = -1)
         {
-            String reversed = ((long)m_amount).ToString();
+            String digits = ((long)m_amount).ToString();
             List<String> parts = new List<String>();
             int counter = 0;
             int numOfComma = 0;
-            for (int i = reversed.Length - 1; i >= 0; i--)
+            for (int i = digits.Length - 1; i >= 0; i--)
             {
-                parts.Add(reversed[i].ToString());
+                parts.Add(digits[i].ToString());
                 counter++;
-                if (counter >= 3 && i > 0 && reversed[i - 1] != '-')
+                if (counter >= 3 && i > 0 && digits[i - 1] != '-')
                 {
                     counter = 0;
                     parts.Add(",");
@@ -96,13 +96,13 @@ namespace Ludo
             }
             if ((amountText.Length - numOfComma) < minLength)
             {
-                int num = minLength - (amountText.Length - numOfComma);
-                String temp = "";
-                for (int i = 0; i < num; i++)
+                int zeroCount = minLength - (amountText.Length - numOfComma);
+                String zeroPadding = "";
+                for (int i = 0; i < zeroCount; i++)
                 {
-                    temp += "0";
+                    zeroPadding += "0";
                 }
-                amountText = temp + amountText;
+                amountText = zeroPadding + amountText;
             }
             return amountText;
         }
@@ -205,10 +205,10 @@ namespace Ludo
                 return true;
             string[] splittedValue = myVersion.Split('.');
             string[] targetSplittedValue = targetVersion.Split('.');
-            int make = 0;
+            int lastComparedIndex = 0;
             for (int i = 0; i < splittedValue.Length; i++)
             {
-                make = i;
+                lastComparedIndex = i;
                 if (i < targetSplittedValue.Length)
                 {
                     if (long.Parse(splittedValue[i]) > long.Parse(targetSplittedValue[i]))
@@ -217,13 +217,12 @@ namespace Ludo
                         return false;
                 }
             }
-            // make holds the last compared index, so the scan starts at the first segment only the
-            // target has. These extra segments only matter when non-zero: app 1.2 against 1.2.0 is
+            // The scan starts after lastComparedIndex, at the first segment only the target has. These extra segments only matter when non-zero: app 1.2 against 1.2.0 is
             // up to date, against 1.2.1 it is not.
             if (targetSplittedValue.Length > splittedValue.Length)
             {
-                make += 1;
-                for (int u = make; u < targetSplittedValue.Length; u++)
+                lastComparedIndex += 1;
+                for (int u = lastComparedIndex; u < targetSplittedValue.Length; u++)
                 {
                     if (long.Parse(targetSplittedValue[u]) > 0)
                         return false;

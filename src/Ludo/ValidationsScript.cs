@@ -226,11 +226,10 @@ namespace Ludo
             if (!splittedEmail[1].Contains("."))
                 return false;
 
-            string loweCaseEmail = enteredText;
-            for (int i = 0; i < loweCaseEmail.Length; i++)
+            for (int i = 0; i < enteredText.Length; i++)
             {
-                char my = loweCaseEmail[i];
-                if (!char.IsLetter(my) && !char.IsNumber(my) && my != '_' && my != '.' && my != '@')
+                char character = enteredText[i];
+                if (!char.IsLetter(character) && !char.IsNumber(character) && character != '_' && character != '.' && character != '@')
                 {
                     return false;
                 }
@@ -263,38 +262,38 @@ namespace Ludo
         /// </summary>
         public static float[] GetUserLevel(int winMatches, int loseMatches)
         {
-            int points = ((int)(winMatches * 10) + (int)(loseMatches * 2));
-            int level = (int)(points / 25);
+            int points = winMatches * 10 + loseMatches * 2;
+            int level = points / 25;
             float leftPoint = (points % 25);
             return new float[] { level, leftPoint / 25 };
         }
         /// <summary>
         /// Sums columns 0 and 1 of rows 1 to 3, ignoring row 0. The array needs at least 4 rows.
         /// </summary>
-        public static int GetTotalWinMatches(int[,] winMatches)
+        public static int GetTotalWinMatches(int[,] matchCounts)
         {
             int winingsCount = 0;
-            winingsCount += winMatches[1, 0];
-            winingsCount += winMatches[2, 0];
-            winingsCount += winMatches[3, 0];
-            winingsCount += winMatches[1, 1];
-            winingsCount += winMatches[2, 1];
-            winingsCount += winMatches[3, 1];
+            winingsCount += matchCounts[1, 0];
+            winingsCount += matchCounts[2, 0];
+            winingsCount += matchCounts[3, 0];
+            winingsCount += matchCounts[1, 1];
+            winingsCount += matchCounts[2, 1];
+            winingsCount += matchCounts[3, 1];
             return winingsCount;
         }
         /// <summary>
         /// Sums columns 2 and 3 of rows 1 to 3, so the array needs at least 4 rows and 4 columns.
         /// </summary>
-        public static int GetTotalLoseMatches(int[,] winMatches)
+        public static int GetTotalLoseMatches(int[,] matchCounts)
         {
-            int winingsCount = 0;
-            winingsCount += winMatches[1, 2];
-            winingsCount += winMatches[2, 2];
-            winingsCount += winMatches[3, 2];
-            winingsCount += winMatches[1, 3];
-            winingsCount += winMatches[2, 3];
-            winingsCount += winMatches[3, 3];
-            return winingsCount;
+            int losingsCount = 0;
+            losingsCount += matchCounts[1, 2];
+            losingsCount += matchCounts[2, 2];
+            losingsCount += matchCounts[3, 2];
+            losingsCount += matchCounts[1, 3];
+            losingsCount += matchCounts[2, 3];
+            losingsCount += matchCounts[3, 3];
+            return losingsCount;
         }
 
         /// <summary>
@@ -306,9 +305,9 @@ namespace Ludo
             List<T> shuffledList = new List<T>();
             while (listToShuffle != null && listToShuffle.Count > 0)
             {
-                int temp = UnityEngine.Random.Range(0, listToShuffle.Count);
-                shuffledList.Add(listToShuffle[temp]);
-                listToShuffle.RemoveAt(temp);
+                int randomIndex = UnityEngine.Random.Range(0, listToShuffle.Count);
+                shuffledList.Add(listToShuffle[randomIndex]);
+                listToShuffle.RemoveAt(randomIndex);
             }
             return shuffledList;
         }
@@ -417,16 +416,16 @@ namespace Ludo
             return clonedTexture;
         }
 
-        public static Sprite ConvertIntoSprite(this Texture2D m_text, string spriteName = "")
+        public static Sprite ConvertIntoSprite(this Texture2D m_texture, string spriteName = "")
         {
-            if (m_text != null)
+            if (m_texture != null)
             {
                 // Unnamed sprites get "sprite" plus a number from 1 to 99, so names can repeat.
                 // The pivot is the centre at 100 pixels per unit.
                 if (string.IsNullOrEmpty(spriteName))
                     spriteName = "sprite" + UnityEngine.Random.Range(1, 100).ToString();
-                Rect rect = new Rect(0, 0, m_text.width, m_text.height);
-                Sprite m_sprit = Sprite.Create(m_text, rect, new Vector2(0.5f, 0.5f), 100.0f);
+                Rect rect = new Rect(0, 0, m_texture.width, m_texture.height);
+                Sprite m_sprit = Sprite.Create(m_texture, rect, new Vector2(0.5f, 0.5f), 100.0f);
                 m_sprit.name = spriteName;
                 return m_sprit;
             }
