@@ -192,8 +192,8 @@ public class HelperRulesTests
         Assert.Equal("7", answer.ExtractData()["n"].ToString());
         JsonData two = Json.ParseIntoJsonObject("{\"success\":2,\"message\":\"\"}");
         Assert.False(two.IsSuccess());
-        Assert.True(two.IsSuccessValueGreaterThanOne());
-        Assert.False(Json.ParseIntoJsonObject("{\"success\":0}").IsSuccessValueGreaterThanOne());
+        Assert.True(two.IsSuccessValueAtLeastOne());
+        Assert.False(Json.ParseIntoJsonObject("{\"success\":0}").IsSuccessValueAtLeastOne());
         Assert.Null(Json.ParseIntoJsonObject(""));
         Assert.Equal("{\"n\":7}", "[{\"n\":7}]".RemoveJsonBrackets());
         Assert.Equal("{\"n\":7}", "{\"n\":7}".RemoveJsonBrackets());

@@ -295,7 +295,7 @@ namespace CasinoGames
             {
                 return;
             }
-            if (JsonUtility.IsSuccessValueGreaterThanOne(_data))
+            if (JsonUtility.IsSuccessValueAtLeastOne(_data))
             {
                 _currentTableMessage = JsonUtility.ParseIntoObject<TableMessageData>(JsonUtility.ExtractData(_data).ToJson());
                 if (_currentTableMessage != null)

@@ -61,7 +61,7 @@ namespace CasinoGames
             return jsonData.StartsWith("{") || jsonData.StartsWith("[");
         }
 
-        public static bool IsSuccessValueGreaterThanOne(this JsonData data)
+        public static bool IsSuccessValueAtLeastOne(this JsonData data)
         {
             if(data.IsArray)
             {
