@@ -77,18 +77,18 @@ namespace CasinoGames
                 return;
             }
 
-            var JsonData = responseData.response.ParseIntoJsonObject();
-            if (JsonUtility.IsSuccess(JsonData))
+            var jsonData = responseData.response.ParseIntoJsonObject();
+            if (JsonUtility.IsSuccess(jsonData))
             {
                 // A remembered password must follow the change, or the next login form is stale.
                 PlayerDataManager.GetPlayerData().password = NewPasswordField.text;
                 PlayerDataManager.Save();
                 MainMenuController.instance.ToggleScreen(MainMenuScreens.ChangePassword, false);
-                MainMenuController.instance.ShowMessage(JsonUtility.GetMessage(JsonData));
+                MainMenuController.instance.ShowMessage(JsonUtility.GetMessage(jsonData));
             }
             else
             {
-                MessageText.text = JsonUtility.GetMessage(JsonData);
+                MessageText.text = JsonUtility.GetMessage(jsonData);
             }
         }
     }

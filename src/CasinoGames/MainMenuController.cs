@@ -278,15 +278,15 @@ namespace CasinoGames
                 _amtField.text = "";
                 _amtField2.text = "";
 
-                JsonData jsonString = JsonMapper.ToObject(serverResponse.response);
-                if (jsonString["success"].ToString() == "1")
+                JsonData jsonData = JsonMapper.ToObject(serverResponse.response);
+                if (jsonData["success"].ToString() == "1")
                 {
                     FetchUserRecords();
-                    ShowMessage(jsonString["message"].ToString());
+                    ShowMessage(jsonData["message"].ToString());
                 }
                 else
                 {
-                    ShowMessage(jsonString["message"].ToString());
+                    ShowMessage(jsonData["message"].ToString());
                 }
             }
             else
@@ -662,7 +662,7 @@ namespace CasinoGames
         /// <summary>
         /// Each wallet menu action flips the dropdown, so the menu closes when an item is picked.
         /// </summary>
-        private void ShowWalletMenu()
+        private void ToggleWalletMenu()
         {
             isShowWalletMenu = !isShowWalletMenu;
             walleteDropDownObj.SetActive(isShowWalletMenu);
@@ -698,21 +698,21 @@ namespace CasinoGames
             switch (_event)
             {
                 case "wallet":
-                    ShowWalletMenu();
+                    ToggleWalletMenu();
                     break;
 
                 case "recharge":
-                    ShowWalletMenu();
+                    ToggleWalletMenu();
                     ToggleScreen(MainMenuScreens.AddCash, true);
                     break;
 
                 case "withdraw":
-                    ShowWalletMenu();
+                    ToggleWalletMenu();
                     ToggleScreen(MainMenuScreens.Withdraw, true);
                     break;
 
                 case "referral":
-                    ShowWalletMenu();
+                    ToggleWalletMenu();
                     ToggleScreen(MainMenuScreens.Referral, true);
                     break;
 

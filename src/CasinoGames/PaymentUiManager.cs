@@ -169,16 +169,16 @@ namespace CasinoGames
         {
             if (serverResponse.response.Length > 0 && string.IsNullOrEmpty(serverResponse.errorMessage))
             {
-                JsonData jsonString = JsonMapper.ToObject(serverResponse.response);
-                if (jsonString["success"].ToString() == "1")
+                JsonData jsonData = JsonMapper.ToObject(serverResponse.response);
+                if (jsonData["success"].ToString() == "1")
                 {
                     MainMenuController.instance.FetchUserRecords();
                     MainMenuController.instance.ToggleScreen(MainMenuScreens.AddCash, false);
-                    MainMenuController.instance.ShowMessage(jsonString["message"].ToString());
+                    MainMenuController.instance.ShowMessage(jsonData["message"].ToString());
                 }
                 else
                 {
-                    MainMenuController.instance.ShowMessage(jsonString["message"].ToString());
+                    MainMenuController.instance.ShowMessage(jsonData["message"].ToString());
                 }
             }
             else

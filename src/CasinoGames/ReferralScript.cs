@@ -33,8 +33,8 @@ namespace CasinoGames
                     { 
                         if (!string.IsNullOrEmpty(responseData.errorMessage)) return;
                         var data = LitJson.JsonMapper.ToObject(responseData.response);
-                        var suc = int.Parse(data["success"].ToString());
-                        if (suc == 1)
+                        var successCode = int.Parse(data["success"].ToString());
+                        if (successCode == 1)
                         {
                             MainMenuController.instance.FetchUserRecords();
                             MainMenuController.instance.ToggleScreen(MainMenuScreens.Referral, false);

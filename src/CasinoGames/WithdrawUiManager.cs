@@ -73,29 +73,29 @@ namespace CasinoGames
         public void OnAmountChange()
         {
             int withdrawAmount;
-            int amount;
+            int remainingBalance;
 
             if (int.TryParse(WithdrawAmtField.text, out withdrawAmount))
             {
-                amount = (int)totalAmount;
+                remainingBalance = (int)totalAmount;
                 if (withdrawAmount <= (int)totalAmount)  // user enter the amount less than the total amount
                 {
-                    amount -= withdrawAmount;
-                    UpdateAmount(amount);
+                    remainingBalance -= withdrawAmount;
+                    UpdateAmount(remainingBalance);
                     // Net payout is the amount minus the fee share, e.g. 1000 with fees 0.05 gives
                     // 1000 - 50 = 950.
-                    float total = withdrawAmount - withdrawAmount * fees;
-                    NetWithdrawField.text = total.ToString();
+                    float netAmount = withdrawAmount - withdrawAmount * fees;
+                    NetWithdrawField.text = netAmount.ToString();
                 }
                 else  //user enter more than total amount then auto update the amount to max amount
                 {
                     // Clamp to the whole-number balance and write it back into the field, so the
                     // field, the preview and the later submit check all agree.
                     withdrawAmount = (int)totalAmount;
-                    amount -= withdrawAmount;
-                    UpdateAmount(amount);
-                    float total = withdrawAmount - withdrawAmount * fees;
-                    NetWithdrawField.text = total.ToString();
+                    remainingBalance -= withdrawAmount;
+                    UpdateAmount(remainingBalance);
+                    float netAmount = withdrawAmount - withdrawAmount * fees;
+                    NetWithdrawField.text = netAmount.ToString();
                     WithdrawAmtField.text = withdrawAmount.ToString();
                 }
             }
@@ -104,12 +104,12 @@ namespace CasinoGames
 
                 // An empty or unreadable field means nothing is withdrawn: the full balance is shown
                 // and the net payout reads 0.
-                amount = (int)totalAmount;
-                amount -= 0;
-                float total = 0 - 0 * fees;
+                remainingBalance = (int)totalAmount;
+                remainingBalance -= 0;
+                float netAmount = 0 - 0 * fees;
 
-                NetWithdrawField.text = total.ToString();
-                UpdateAmount(amount);
+                NetWithdrawField.text = netAmount.ToString();
+                UpdateAmount(remainingBalance);
             }
 
         }
@@ -185,24 +185,24 @@ namespace CasinoGames
             if (responseData.requestKey == WebRequestKey.Withdraw)
             {
 
-                var JsonData = responseData.response.ParseIntoJsonObject();
+                var jsonData = responseData.response.ParseIntoJsonObject();
 
                 // Only a literal "1" counts as success; on success the user records are refetched
                 // and fields cleared before the screen is toggled closed.
-                if (JsonData["success"].ToString() == "1")
+                if (jsonData["success"].ToString() == "1")
                 {
                     MainMenuController.instance.FetchUserRecords();
                     ResetAllFields();
                     MainMenuController.instance.ToggleScreen(MainMenuScreens.Withdraw, false);
-                    MainMenuController.instance.ShowMessage(JsonData["message"].ToString());
+                    MainMenuController.instance.ShowMessage(jsonData["message"].ToString());
                 }
                 else
                 {
-                    MainMenuController.instance.ShowMessage(JsonData["message"].ToString());
+                    MainMenuController.instance.ShowMessage(jsonData["message"].ToString());
                 }
                 return;
             }
-            Debug.LogError("unhandled server response found in LoginUiManager");
+            Debug.LogError("unhandled server response found in WithdrawUiManager");
         }
     }
 }
