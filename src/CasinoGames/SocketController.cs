@@ -576,10 +576,10 @@ namespace CasinoGames
 
         public void SendLeaveMatchRequest(Action<bool> callBack)
         {
-            StartCoroutine(WaitAndCloseSocket(callBack));
+            StartCoroutine(WaitAndSendLeaveRequest(callBack));
         }
 
-        IEnumerator WaitAndCloseSocket(Action<bool> callBack)
+        IEnumerator WaitAndSendLeaveRequest(Action<bool> callBack)
         {
             var data = new
             {
@@ -588,21 +588,21 @@ namespace CasinoGames
                 platform = Application.platform + ""
             };
             isLeaveRoomResponseFound = false;
-            int bettingTimerCounter = 0;
-            int maxTime = 60;
+            int leaveWaitStep = 0;
+            int maxSteps = 60;
             // The wait is 60 steps of 0.1 s, about 6 seconds in total. The leave request is sent
             // again on steps 0, 20 and 40, so up to three times, 2 seconds apart.
-            while (bettingTimerCounter < maxTime)
+            while (leaveWaitStep < maxSteps)
             {
                 if (isLeaveRoomResponseFound) { break; }
 
-                if (bettingTimerCounter % 20 == 0)
+                if (leaveWaitStep % 20 == 0)
                 {
                     SendToSocketServer(WebConstants.SocketEmits.LeaveTable, JsonUtility.ParseIntoString(data));
                 }
                 if (isLeaveRoomResponseFound) { break; }
                 yield return new WaitForSeconds(0.1f);
-                bettingTimerCounter++;
+                leaveWaitStep++;
             }
 
 
@@ -611,11 +611,11 @@ namespace CasinoGames
             yield return new WaitForEndOfFrame();
         }
 
-        public void CloseOldRunningMatch(string roomID1)
+        public void CloseOldRunningMatch(string roomId)
         {
             var data = new
             {
-                roomId = roomID1 + "",
+                roomId = roomId + "",
                 deviceId = SystemInfo.deviceUniqueIdentifier,
                 platform = Application.platform + ""
             };
