@@ -20,7 +20,7 @@ namespace CasinoGames {
         public static List<BetData> InitialiszeRouletteTable(Transform bettingParent)
         {
 
-            List<BetData> tempObj = new List<BetData>();
+            List<BetData> betDataList = new List<BetData>();
             for (int i = 0; i < bettingParent.childCount; i++)
             {
 
@@ -47,10 +47,10 @@ namespace CasinoGames {
 
                         serverString = ParseIntoServerBetType(betName);
                     }
-                    tempObj.Add(BetData.CreateRouletteInstance(bettingParent.GetChild(i).GetChild(j).gameObject,serverString));
+                    betDataList.Add(BetData.CreateRouletteInstance(bettingParent.GetChild(i).GetChild(j).gameObject,serverString));
                 }
             }
-            return tempObj;
+            return betDataList;
         }
         #endregion
 
@@ -65,15 +65,15 @@ namespace CasinoGames {
             List<BetData> andarBaharBetData = new List<BetData>();
             Transform playTable = bettingParent.transform.Find("SpecialButtons");
             string betName = "Andar";
-           if( CommonUtility.TryGetComponentInChild(playTable, betName,out BetButtonScript outScript)){
-                andarBaharBetData.Add(BetData.CreateAndarBaharIntance(outScript.gameObject, betName, "18"));
-                outScript.Init(betName, onClickonNumber, onLongPressOrRightClick);
+           if( CommonUtility.TryGetComponentInChild(playTable, betName,out BetButtonScript andarButton)){
+                andarBaharBetData.Add(BetData.CreateAndarBaharIntance(andarButton.gameObject, betName, "18"));
+                andarButton.Init(betName, onClickonNumber, onLongPressOrRightClick);
             }
             betName = "Bahar";
-            if (CommonUtility.TryGetComponentInChild(playTable, betName, out BetButtonScript outScript1))
+            if (CommonUtility.TryGetComponentInChild(playTable, betName, out BetButtonScript baharButton))
             {
-                andarBaharBetData.Add(BetData.CreateAndarBaharIntance(outScript1.gameObject, betName, "19"));
-                outScript1.Init(betName, onClickonNumber, onLongPressOrRightClick);
+                andarBaharBetData.Add(BetData.CreateAndarBaharIntance(baharButton.gameObject, betName, "19"));
+                baharButton.Init(betName, onClickonNumber, onLongPressOrRightClick);
             }
 
             return andarBaharBetData;
@@ -106,31 +106,31 @@ namespace CasinoGames {
         public static List<BetData> InitializeFunTargetTable(Transform bettingParent, Action<string> onClickonNumber, Action<string> onLongPressOrRightClick)
         {
 
-            List<BetData> tempObj = new List<BetData>();
+            List<BetData> betDataList = new List<BetData>();
             Transform playTable = bettingParent.Find("ChipsBg");
 
             for (int i = 0; i < playTable.childCount; i++)
             {
-                tempObj.Add(BetData.CreateFunTargetInstance(playTable.GetChild(i).gameObject, (i + 1).ToString(), "0"));
+                betDataList.Add(BetData.CreateFunTargetInstance(playTable.GetChild(i).gameObject, (i + 1).ToString(), "0"));
                 playTable.GetChild(i).GetComponent<BetButtonScript>().Init((i + 1).ToString(),onClickonNumber, onLongPressOrRightClick);
             }
 
-            return tempObj;
+            return betDataList;
         }
 
 
         public static List<BetData> InitializeFunTargetTimerTable(Transform bettingParent, Action<string> onClickonNumber, Action<string> onLongPressOrRightClick)
         {
 
-            List<BetData> tempObj = new List<BetData>();
+            List<BetData> betDataList = new List<BetData>();
 
             for (int i = 0; i < bettingParent.childCount; i++)
             {
-                tempObj.Add(BetData.CreateFunTargetTimerInstance(bettingParent.GetChild(i).gameObject, (i + 1).ToString(), "0"));
+                betDataList.Add(BetData.CreateFunTargetTimerInstance(bettingParent.GetChild(i).gameObject, (i + 1).ToString(), "0"));
                 bettingParent.GetChild(i).GetComponent<BetButtonScript>().Init((i + 1).ToString(),onClickonNumber, onLongPressOrRightClick);
             }
 
-            return tempObj;
+            return betDataList;
         }
         #endregion
 
@@ -143,22 +143,22 @@ namespace CasinoGames {
         public static List<BetData> InitializeSpin2WinProTimer(Transform bettingParent, Action<string> onClickonNumber, Action<string> onLongPressOrRightClick)
         {
 
-            List<BetData> tempObj = new List<BetData>();
+            List<BetData> betDataList = new List<BetData>();
             Transform playTable = bettingParent.transform.Find("ChipsPlaceArea");
             Transform options = bettingParent.transform.Find("SpeiclButtons");
             for (int i = 0; i < playTable.childCount; i++)
             {
-                tempObj.Add(BetData.CreateFunTargetTimerInstance(playTable.GetChild(i).gameObject, (i + 1).ToString(), "0"));
+                betDataList.Add(BetData.CreateFunTargetTimerInstance(playTable.GetChild(i).gameObject, (i + 1).ToString(), "0"));
                 playTable.GetChild(i).GetComponent<BetButtonScript>().Init((i + 1).ToString(),onClickonNumber, onLongPressOrRightClick);
             }
             for (int i = 0; i < options.childCount; i++)
             {
                 string nameRef = options.GetChild(i).name;
                 string serverRef = ParseIntoServerBetType(nameRef);
-                tempObj.Add(BetData.CreateFunTargetTimerInstance(options.GetChild(i).gameObject, nameRef, serverRef));
+                betDataList.Add(BetData.CreateFunTargetTimerInstance(options.GetChild(i).gameObject, nameRef, serverRef));
                 options.GetChild(i).GetComponent<BetButtonScript>().Init(nameRef,onClickonNumber, onLongPressOrRightClick);
             }
-            return tempObj;
+            return betDataList;
         }
         #endregion
 
@@ -167,42 +167,42 @@ namespace CasinoGames {
         // this method is used to convert based on server given value
         public static List<BetHistory> ParseServerGivenBetData(JsonData  data  )
         {
-            List<BetHistory> tempObj = new List<BetHistory>();
+            List<BetHistory> betHistories = new List<BetHistory>();
 
             // A serialised payload of three characters or fewer, such as "{}" or "[]", is treated
             // as no bets and returns null rather than an empty list.
             if ( data.ToJson().Length <= 3 ) { return null;}
 
-            Dictionary<string,object> outValue = data.ToJson().ParseIntoObject<Dictionary<string,object>>();
-            List<string> outStrings = new List<string>();
+            Dictionary<string,object> betsByType = data.ToJson().ParseIntoObject<Dictionary<string,object>>();
+            List<string> betTypes = new List<string>();
             
-            foreach(KeyValuePair<string, object> kvp in outValue)
+            foreach(KeyValuePair<string, object> kvp in betsByType)
             {
-                outStrings.Add(kvp.Key);
+                betTypes.Add(kvp.Key);
             }
-            for (int i = 0; i < outStrings.Count; i++)
+            for (int i = 0; i < betTypes.Count; i++)
             {
 
                 // Key "0" holds straight bets as position-to-amount maps, either a single object
                 // or an array of them, so both shapes are accepted.
-                if (outStrings[i] == "0")
+                if (betTypes[i] == "0")
                 {
                    
-                        if(data[outStrings[i]].IsArray)
+                        if(data[betTypes[i]].IsArray)
                         {
-                             var adata = data[outStrings[i]].ToJson().ParseIntoObject<List<Dictionary<string, long>>>();
-                            tempObj.AddRange(ParseDataIntoBetHistory(adata));
+                             var straightBetList = data[betTypes[i]].ToJson().ParseIntoObject<List<Dictionary<string, long>>>();
+                            betHistories.AddRange(ParseDataIntoBetHistory(straightBetList));
                             continue;
                         }
-                        var data1 = data[outStrings[i]].ToJson().ParseIntoObject<Dictionary<string, long>>();
-                        tempObj.AddRange(ParseDataIntoBetHistory(data1));
+                        var straightBets = data[betTypes[i]].ToJson().ParseIntoObject<Dictionary<string, long>>();
+                        betHistories.AddRange(ParseDataIntoBetHistory(straightBets));
                         continue;
                     
                 }
-                else if (outStrings[i] == "4" || outStrings[i] == "10" || outStrings[i] == "11" || outStrings[i] == "12")
+                else if (betTypes[i] == "4" || betTypes[i] == "10" || betTypes[i] == "11" || betTypes[i] == "12")
                 {
-                    var data1 = data[outStrings[i]].ToJson().ParseIntoObject<List<Dictionary<string, long[]>>>();
-                    tempObj.AddRange(ParseDataIntoBetHistory(data1));
+                    var groupedBets = data[betTypes[i]].ToJson().ParseIntoObject<List<Dictionary<string, long[]>>>();
+                    betHistories.AddRange(ParseDataIntoBetHistory(groupedBets));
                     continue;
 
                 }
@@ -210,36 +210,36 @@ namespace CasinoGames {
                 {
                     // Any other key is one outside bet whose value is the amount, and its key is
                     // turned back into the position string.
-                    var speciaBet = GetSpecialBetNumber(outStrings[i]);
-                    tempObj.Add(new BetHistory(speciaBet, double.Parse(data[outStrings[i]].ToString())));
+                    var speciaBet = GetSpecialBetNumber(betTypes[i]);
+                    betHistories.Add(new BetHistory(speciaBet, double.Parse(data[betTypes[i]].ToString())));
                     continue;
                 }
 
             }
 
-            return tempObj;
+            return betHistories;
         }
 
         private static List<BetHistory> ParseDataIntoBetHistory(Dictionary<string, long> dictionaryData)
         {
-            List<BetHistory> tempObj = new List<BetHistory>();
+            List<BetHistory> betHistories = new List<BetHistory>();
             foreach (KeyValuePair<string, long> data in dictionaryData)
             {
-                tempObj.Add(new BetHistory(data.Key, data.Value)); ;
+                betHistories.Add(new BetHistory(data.Key, data.Value));
             }
-            return tempObj;
+            return betHistories;
         }
         private static List<BetHistory> ParseDataIntoBetHistory(List<Dictionary<string, long>> dictionaryData)
         {
-            List<BetHistory> tempObj = new List<BetHistory>();
+            List<BetHistory> betHistories = new List<BetHistory>();
             for (int i = 0; i < dictionaryData.Count; i++)
             {
                 foreach (KeyValuePair<string, long> data in dictionaryData[i])
                 {
-                    tempObj.Add(new BetHistory(data.Key, data.Value)); ;
+                    betHistories.Add(new BetHistory(data.Key, data.Value));
                 }
             }
-            return tempObj;
+            return betHistories;
         }
 
         /// <summary>
@@ -248,27 +248,27 @@ namespace CasinoGames {
         /// </summary>
         private static List<BetHistory> ParseDataIntoBetHistory(List<Dictionary<string, long[]>> dictionaryData)
         {
-            List<BetHistory> tempObj = new List<BetHistory>();
+            List<BetHistory> betHistories = new List<BetHistory>();
             for (int i = 0; i < dictionaryData.Count; i++)
             {
                 foreach (KeyValuePair<string, long[]> data in dictionaryData[i])
                 {
-                    string tempStr = "";
-                    long[] outValue = data.Value;
-                    for (int j = 0; j < outValue.Length; j++)
+                    string betPosition = "";
+                    long[] numbers = data.Value;
+                    for (int j = 0; j < numbers.Length; j++)
                     {
-                        tempStr += outValue[j].ToString();
-                        if (j < outValue.Length - 1)
+                        betPosition += numbers[j].ToString();
+                        if (j < numbers.Length - 1)
                         {
-                            tempStr += "_";
+                            betPosition += "_";
                         }
                     }
 
-                    tempObj.Add(new BetHistory(tempStr, double.Parse(data.Key)));
+                    betHistories.Add(new BetHistory(betPosition, double.Parse(data.Key)));
                 }
             }
 
-            return tempObj;
+            return betHistories;
         }
 
         //This method is used for convert placed bets into the server request format
@@ -277,7 +277,7 @@ namespace CasinoGames {
         {
             // Bets with a zero or negative total are dropped and the rest are grouped by server
             // type before serialising.
-            List<BetLocalData> tempList = GetListOfBets(betData);
+            List<BetLocalData> betGroups = GetListOfBets(betData);
             bool isAdvanceBet;
 
             switch (m_scene)
@@ -295,45 +295,45 @@ namespace CasinoGames {
                     isAdvanceBet = false;
                     break;
             }
-            Dictionary<object, object> outObj = new Dictionary<object, object>();
+            Dictionary<object, object> betsByType = new Dictionary<object, object>();
 
             // In these scenes bets are sent grouped by type; every other scene sends all bets as a
             // flat list under key "0".
             if (isAdvanceBet)
             {
-                for (int i = 0; i < tempList.Count; i++)
+                for (int i = 0; i < betGroups.Count; i++)
                 {
-                    string serverStr = tempList[i].betType;
-                    if (serverStr == "0" || serverStr == "4" || serverStr == "10" || serverStr == "11" || serverStr == "12")
+                    string betType = betGroups[i].betType;
+                    if (betType == "0" || betType == "4" || betType == "10" || betType == "11" || betType == "12")
                     {
                         List<object> outData = new List<object>();
-                        for (int j = 0; j < tempList[i].betHistory.Count; j++)
+                        for (int j = 0; j < betGroups[i].betHistory.Count; j++)
                         {
-                            Dictionary<object, object> temp2 = new Dictionary<object, object>();
+                            Dictionary<object, object> positionBet = new Dictionary<object, object>();
                             // Multi-number positions are written amount first with the numbers as
                             // an int array, mirroring the layout ParseServerGivenBetData reads
                             // back.
-                            if (tempList[i].betHistory[j].betPosition.Contains("_"))
+                            if (betGroups[i].betHistory[j].betPosition.Contains("_"))
                             {
-                                var betPosition = tempList[i].betHistory[j].betPosition.Split("_");
-                                temp2.Add((long)tempList[i].betHistory[j].betAmount, (betPosition.ConvertoToInt()));
+                                var betPosition = betGroups[i].betHistory[j].betPosition.Split("_");
+                                positionBet.Add((long)betGroups[i].betHistory[j].betAmount, (betPosition.ConvertoToInt()));
                             }
                             else
                             {
-                                temp2.Add(tempList[i].betHistory[j].betPosition, (long)tempList[i].betHistory[j].betAmount);
+                                positionBet.Add(betGroups[i].betHistory[j].betPosition, (long)betGroups[i].betHistory[j].betAmount);
                             }
 
-                            outData.Add(temp2);
+                            outData.Add(positionBet);
                         }
 
-                        outObj.Add(serverStr, outData);
+                        betsByType.Add(betType, outData);
                     }
                     else
                     {
                         // Outside bets send one amount per type: the entries of that type added up.
-                        if (tempList[i].betHistory.Count > 0)
+                        if (betGroups[i].betHistory.Count > 0)
                         {
-                            outObj.Add(serverStr, (long)tempList[i].betHistory.Sum(x => x.betAmount));
+                            betsByType.Add(betType, (long)betGroups[i].betHistory.Sum(x => x.betAmount));
                         }
 
                     }
@@ -343,25 +343,24 @@ namespace CasinoGames {
             else
             {
                 List<object> outList = new List<object>();
-                for (int i = 0; i < tempList.Count; i++)
+                for (int i = 0; i < betGroups.Count; i++)
                 {
 
-                    for (int j = 0; j < tempList[i].betHistory.Count; j++)
+                    for (int j = 0; j < betGroups[i].betHistory.Count; j++)
                     {
-                        Dictionary<object, object> temp2 = new Dictionary<object, object>();
-                        temp2.Add(tempList[i].betHistory[j].betPosition, (long)tempList[i].betHistory[j].betAmount);
-                        outList.Add(temp2);
+                        Dictionary<object, object> positionBet = new Dictionary<object, object>();
+                        positionBet.Add(betGroups[i].betHistory[j].betPosition, (long)betGroups[i].betHistory[j].betAmount);
+                        outList.Add(positionBet);
                     }
                 }
-                outObj.Add("0", outList);
+                betsByType.Add("0", outList);
             }
-            var temp1 = new
+            return new
             {
                 roomId = GameManager.instance.GetCurrentRoomData().roulleteRoomId,
                 totalBetAmount = _totalBetPlaceAmt,
-                bets = outObj
-            };
-            return temp1.ParseIntoString();
+                bets = betsByType
+            }.ParseIntoString();
         }
         /// <summary>
         /// Groups by betTypeIndex keeping first-seen order; the inner search is linear, which stays
@@ -369,7 +368,7 @@ namespace CasinoGames {
         /// </summary>
         private static List<BetLocalData> GetListOfBets(List<BetData> betDataList)
         {
-            List<BetLocalData> tempObj = new List<BetLocalData>();
+            List<BetLocalData> betGroups = new List<BetLocalData>();
             for (int i = 0; i < betDataList.Count; i++)
             {
                 if (betDataList[i].totalBetAmt <= 0)
@@ -377,11 +376,11 @@ namespace CasinoGames {
                     continue;
                 }
                 bool found = false;
-                for (int j = 0; j < tempObj.Count; j++)
+                for (int j = 0; j < betGroups.Count; j++)
                 {
-                    if (tempObj[j].betType == betDataList[i].betTypeIndex)
+                    if (betGroups[j].betType == betDataList[i].betTypeIndex)
                     {
-                        tempObj[j].betHistory.Add(new BetHistory(betDataList[i]));
+                        betGroups[j].betHistory.Add(new BetHistory(betDataList[i]));
                         found = true;
                         break;
                     }
@@ -389,14 +388,14 @@ namespace CasinoGames {
 
                 if (!found)
                 {
-                    BetLocalData temp = new BetLocalData();
-                    temp.betType = betDataList[i].betTypeIndex;
-                    temp.betHistory.Add(new BetHistory(betDataList[i]));
-                    tempObj.Add(temp);
+                    BetLocalData betGroup = new BetLocalData();
+                    betGroup.betType = betDataList[i].betTypeIndex;
+                    betGroup.betHistory.Add(new BetHistory(betDataList[i]));
+                    betGroups.Add(betGroup);
                 }
 
             }
-            return tempObj;
+            return betGroups;
         }
 
         /// <summary>
@@ -414,20 +413,20 @@ namespace CasinoGames {
 
         public static int[] ConvertoToInt(this string[] str)
         {
-            int[] temp = new int[str.Length];
+            int[] numbers = new int[str.Length];
             for (int i = 0; i < str.Length; i++)
             {
                 if(string.IsNullOrEmpty(str[i]))
                 {
-                    temp[i] = 0;
+                    numbers[i] = 0;
                 }
                 else
                 {
-                    temp[i] = int.Parse(str[i]);
+                    numbers[i] = int.Parse(str[i]);
                 }
             }
 
-            return temp;
+            return numbers;
         }
 
         /// <summary>
