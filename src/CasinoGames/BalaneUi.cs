@@ -21,8 +21,8 @@ namespace CasinoGames
         // Optional: shows "+win" for a moment when a held win is taken.
         public Text winAmtAnimText;
 
-        // How long the taken win stays shown; BetHandller refreshes its buttons after 1.2 s.
-        private const float WIN_ANIM_TIME = 1.2f;
+        // How long the taken win stays shown; BetHandller waits as long before it refreshes its buttons.
+        public const float WIN_ANIM_TIME = 1.2f;
 
         private IEnumerator _winAnimRoutine;
 

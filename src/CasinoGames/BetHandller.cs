@@ -248,16 +248,16 @@ namespace CasinoGames
             }
         }
 
-        private void ToggleLoopBetting(bool isShow, string num = "")
+        private void ToggleLoopBetting(bool isOn, string betNumber = "")
         {
             // Holding a number key starts one repeating coroutine. Pressing another number while
-            // it runs keeps the first chip amount.
-            if (isShow && !_isLoopRunning)
+            // it runs keeps betting on the first number.
+            if (isOn && !_isLoopRunning)
             {
-                _loopBetRoutine = WaitAndMakeBetsInLoop(num);
+                _loopBetRoutine = WaitAndMakeBetsInLoop(betNumber);
                 StartCoroutine(_loopBetRoutine);
             }
-            else if (!isShow && _isLoopRunning)
+            else if (!isOn && _isLoopRunning)
             {
                 if (_loopBetRoutine != null)
                 {
@@ -267,20 +267,20 @@ namespace CasinoGames
 
             // This runs even when nothing changes, so the running flag always matches the last
             // request.
-            _isLoopRunning = isShow;
+            _isLoopRunning = isOn;
         }
 
-        private IEnumerator WaitAndMakeBetsInLoop(string num)
+        private IEnumerator WaitAndMakeBetsInLoop(string betNumber)
         {
             // The first chip goes down immediately. Holding the key then repeats every 0.1 seconds
             // after a 0.5 second delay, until betting closes.
-            OnClickOnPlaceBet(num);
+            OnClickOnPlaceBet(betNumber);
             yield return new WaitForSeconds(.5f);
             while (true)
             {
                 if (_isBettingAvailable)
                 {
-                    OnClickOnPlaceBet(num);
+                    OnClickOnPlaceBet(betNumber);
                 }
                 else
                 {
@@ -360,14 +360,14 @@ namespace CasinoGames
                     InGameManager.instance.GetResultData().bonus.ToString());
                 EvenOddNumbers evenOddNumbers = new EvenOddNumbers(historyData, _currentScene);
 
-                Transform ts = winningScreenPanel.transform;
-                ts.Find("NumberText").GetComponent<Text>().text = evenOddNumbers.number;
-                ts.Find("OddEventText").GetComponent<Text>().text = evenOddNumbers.evenOdd;
-                ts.Find("Result").GetComponent<Text>().text = evenOddNumbers.placement1;
-                ts.Find("Result (1)").GetComponent<Text>().text = evenOddNumbers.placement2;
-                ts.Find("Col").GetComponent<Text>().text = evenOddNumbers.colNumber;
+                Transform panelTransform = winningScreenPanel.transform;
+                panelTransform.Find("NumberText").GetComponent<Text>().text = evenOddNumbers.number;
+                panelTransform.Find("OddEventText").GetComponent<Text>().text = evenOddNumbers.evenOdd;
+                panelTransform.Find("Result").GetComponent<Text>().text = evenOddNumbers.halfRange;
+                panelTransform.Find("Result (1)").GetComponent<Text>().text = evenOddNumbers.dozenRange;
+                panelTransform.Find("Col").GetComponent<Text>().text = evenOddNumbers.colNumber;
 
-                ts.Find("ColorImg").GetComponent<Image>().color = evenOddNumbers.colorCode;
+                panelTransform.Find("ColorImg").GetComponent<Image>().color = evenOddNumbers.colorCode;
 
                 HistoryUiManager.instance?.SetHistoryScrollRectNormalizedPosition();
 
@@ -509,16 +509,15 @@ namespace CasinoGames
                 {
                     for (int i = 0; i < splits.Length; i++)
                     {
-                        int index = i;
                         string betNumber = splits[i];
                         // A part with no matching BetData is still charged by OnPlaceBet, but
                         // PlaceBetForReBet skips it because of its null check.
                         BetData splitBetData = _betData.Where(x => x.betNumber == betNumber).FirstOrDefault();
                         _balanceUI.OnPlaceBet(_amountChipsData.selectedAmount);
-                        // Only the last part is placed with isAssigningPrevBet true. In
+                        // Only the last part is placed with isLastInBatch true. In
                         // auto-submit scenes the server is therefore sent one update after all
                         // parts are placed, not one per part.
-                        var isLast = index == splits.Length - 1;
+                        var isLast = i == splits.Length - 1;
                         PlaceBetForReBet(splitBetData, _amountChipsData.selectedAmount, isLast);
                     }
 
@@ -554,11 +553,10 @@ namespace CasinoGames
                 {
                     for (int i = 0; i < splits.Length; i++)
                     {
-                        int index = i;
                         string betNumber = splits[i];
                         BetData streetsBetData = _betData.Where(x => x.betNumber == betNumber).FirstOrDefault();
                         _balanceUI.OnPlaceBet(_amountChipsData.selectedAmount);
-                        var isLast = index == splits.Length - 1;
+                        var isLast = i == splits.Length - 1;
                         PlaceBetForReBet(streetsBetData, _amountChipsData.selectedAmount, isLast);
                     }
 
@@ -658,8 +656,7 @@ namespace CasinoGames
                 // compares against it to choose between the repeat-bet button and the submit
                 // buttons.
                 _lastBetGameId = InGameManager.instance.GetTableRoomDetails().gameId;
-                // A placement that comes from repeating previous bets leaves the clear-last-bet
-                // target unchanged.
+                // With isAssigningPrevBet set, the clear-last-bet target is left unchanged.
                 if (!isAssigningPrevBet)
                 {
                     _lastBetNumber = betData.betNumber;
@@ -686,7 +683,7 @@ namespace CasinoGames
         /// gives Spin2WinProTimer the per-number spawn parent. It only auto-submits when the flag
         /// is true, which callers use to send once after a batch.
         /// </summary>
-        private void PlaceBetForReBet(BetData betData, double amt, bool isAssigningPrevBet = false)
+        private void PlaceBetForReBet(BetData betData, double amt, bool isLastInBatch = false)
         {
             if (betData != null)
             {
@@ -710,7 +707,7 @@ namespace CasinoGames
 
                 _isNeedToDeleteOldBets = false;
                 OnBetPlaceOnNumber(betData);
-                if (isAssigningPrevBet)
+                if (isLastInBatch)
                 {
                     if (_currentScene == Scenes.RouletteTimer && !GameManager.instance.GetCurrentRoomData().isManualMode ||
                         _currentScene == Scenes.GoldenJackpot || _currentScene == Scenes.Spin2WinProTimer ||
@@ -1048,8 +1045,7 @@ namespace CasinoGames
         /// </summary>
         public void SubmitBetNew()
         {
-            string betData = BetUtility.ParseBetIntoServerReadableForm(_betData, _currentScene, GetBalanceUI().totalBet);
-            SocketController.instance.SendToSocketServer("updateBet", betData);
+            SocketController.instance.SendToSocketServer("updateBet", BetUtility.ParseBetIntoServerReadableForm(_betData, _currentScene, GetBalanceUI().totalBet));
         }
 
         public void CancelBet(string betNumber, string betAmount = "")
@@ -1393,7 +1389,7 @@ namespace CasinoGames
             // The button refresh is delayed by 1.2 seconds, after the win-amount animation has
             // started. It is called by name, so renaming UpdateButtons breaks this without a
             // compile error.
-            Invoke("UpdateButtons", 1.2f);
+            Invoke("UpdateButtons", BalaneUi.WIN_ANIM_TIME);
         }
 
         public void ToggleWinNumberHightLightEffect(bool isShow, string winNum = "", bool isForceFullyChange = false)

@@ -10,8 +10,8 @@ namespace CasinoGames
     {
         public string number;
         public string evenOdd = "";
-        public string placement1 = "";
-        public string placement2 = "";
+        public string halfRange = "";
+        public string dozenRange = "";
         public string colNumber = "";
         public Color colorCode;
 
@@ -25,9 +25,9 @@ namespace CasinoGames
                 return;
             }
             evenOdd = value % 2 == 0 ? "Even" : "Odd";
-            placement1 = value <= 18 ? "1-18" : "19-36";
+            halfRange = value <= 18 ? "1-18" : "19-36";
             int dozen = (value - 1) / 12;
-            placement2 = (dozen * 12 + 1) + "-" + (dozen * 12 + 12);
+            dozenRange = (dozen * 12 + 1) + "-" + (dozen * 12 + 12);
             colNumber = "Col " + ((value - 1) % 3 + 1);
         }
     }
