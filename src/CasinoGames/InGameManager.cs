@@ -495,7 +495,6 @@ namespace CasinoGames
         /// </summary>
         public void StartWheelRotation()
         {
-            // call the wheel rotation method here 
             void OnWheelRotationEnded(ResultData res)
             {
                 // The number sound parses the result number, so a non-numeric result throws inside
@@ -522,7 +521,6 @@ namespace CasinoGames
                     }
                 }
 
-                Scenes currentScene = GameManager.instance.GetCurrentScene();
                 BetHandller.instance.ToggleWinNumberHightLightEffect(true, GetResultData().number, false);
                 // A positive winningAmount marks the round as won. A losing round clears the
                 // submitted flag so that a new bet can be placed.
@@ -738,7 +736,7 @@ namespace CasinoGames
                 }
             }
         }
-        public double ShowBalanceAfterReconnect()
+        public double GetBalanceAfterReconnect()
         {
             if (_previousBetData != null && _previousBetData.previousBets != null && _previousBetData.previousBets.Count > 0)
             {

@@ -37,7 +37,7 @@ namespace CasinoGames
         public Sprite[] andarBaharCardNumber;
         public Text _pingPongDateTimeText;
 
-        Coroutine coroutine;
+        Coroutine stripMessageRoutine;
         IEnumerator winAnimationRoutine;
 
         void Awake()
@@ -120,16 +120,16 @@ namespace CasinoGames
         /// </summary>
         public void ShowStripMessage(string message)
         {
-            if (coroutine != null)
+            if (stripMessageRoutine != null)
             {
-                StopCoroutine(coroutine);
+                StopCoroutine(stripMessageRoutine);
                 // A stopped Andar Bahar routine leaves its special child shown.
                 if (BetHandller.instance.GetCurrentScenes() == Scenes.AndarBahar)
                 {
                     messageStripObj.transform.Find("nomorebets").gameObject.SetActive(false);
                 }
             }
-            coroutine = StartCoroutine(WaitAndShowStripMessage(message));
+            stripMessageRoutine = StartCoroutine(WaitAndShowStripMessage(message));
         }
 
         IEnumerator WaitAndShowStripMessage(string message)
@@ -180,9 +180,9 @@ namespace CasinoGames
             float referenceRatio = 1.7786459f;
             float deviceRatio = (float)Screen.width / Screen.height;
             float ratioToApply = deviceRatio - referenceRatio;
-            Vector3 a = Vector3.one;
-            a.x += ratioToApply * 0.5695f;
-            _rootObject.transform.localScale = a;
+            Vector3 rootScale = Vector3.one;
+            rootScale.x += ratioToApply * 0.5695f;
+            _rootObject.transform.localScale = rootScale;
         }
 
         /// <summary>
@@ -193,9 +193,9 @@ namespace CasinoGames
         {
             _canvas.worldCamera = Camera.main;
             Vector3 localScale = _canvas.transform.localScale;
-            const float deviceRatio = 1.7786459f;
+            const float referenceRatio = 1.7786459f;
             float screenRatio = (float)Screen.width / Screen.height;
-            float ratioScaler = (localScale.x / deviceRatio);
+            float ratioScaler = (localScale.x / referenceRatio);
             localScale.x = ratioScaler * screenRatio;
             _rootObject.transform.localScale = localScale;
         }
@@ -274,26 +274,26 @@ namespace CasinoGames
         {
             // Reuses the single Message panel, so a new dialog replaces whatever the previous one
             // was showing.
-            var screenM = screens.Where(x => x.screenName == InGameScreens.Message).FirstOrDefault();
-            if (screenM != null)
+            var messageScreen = screens.Where(x => x.screenName == InGameScreens.Message).FirstOrDefault();
+            if (messageScreen != null)
             {
-                if (screenM.screenObject != null)
+                if (messageScreen.screenObject != null)
                 {
-                    screenM.screenObject.SetActive(true);
-                    screenM.screenObject.GetComponent<MessageScript>().ShowSingleButtonPopUp(message, callBack, okButtonText);
+                    messageScreen.screenObject.SetActive(true);
+                    messageScreen.screenObject.GetComponent<MessageScript>().ShowSingleButtonPopUp(message, callBack, okButtonText);
                 }
             }
         }
 
         public void ShowMessage(string message, Action yesButton, Action noButton, string yesButtonText = "Yes", string noButtonText = "No")
         {
-            var screenM = screens.Where(x => x.screenName == InGameScreens.Message).FirstOrDefault();
-            if (screenM != null)
+            var messageScreen = screens.Where(x => x.screenName == InGameScreens.Message).FirstOrDefault();
+            if (messageScreen != null)
             {
-                if (screenM.screenObject != null)
+                if (messageScreen.screenObject != null)
                 {
-                    screenM.screenObject.SetActive(true);
-                    screenM.screenObject.GetComponent<MessageScript>().ShowDualButtonPopUp(message, yesButton, noButton, yesButtonText, noButtonText);
+                    messageScreen.screenObject.SetActive(true);
+                    messageScreen.screenObject.GetComponent<MessageScript>().ShowDualButtonPopUp(message, yesButton, noButton, yesButtonText, noButtonText);
                 }
             }
         }
@@ -353,12 +353,12 @@ namespace CasinoGames
             _winningPopUP.parentPopUp.transform.localScale = Vector3.zero;
             _winningPopUP.parentPopUp.transform.DOScale(1f, 0.3f); //to bring winning screen in view
             yield return new WaitForSeconds(0.3f);
-            int waitingTime = 20;
+            int countUpSteps = 20;
             // The bound is inclusive so the final step shows exactly winAmount rather than 95% of
             // it.
-            for (int i = 0; i <= waitingTime; i++) //to display increasing win amount
+            for (int i = 0; i <= countUpSteps; i++) //to display increasing win amount
             {
-                winText.text = (winAmount * ((float)i / waitingTime)).ToString("0.00");
+                winText.text = (winAmount * ((float)i / countUpSteps)).ToString("0.00");
                 yield return new WaitForSeconds(0.05f);
             }
             yield return new WaitForSeconds(3f);

@@ -94,7 +94,7 @@ namespace CasinoGames
                 BetHandller.instance.GetPosChangeData().MoveToInitialPos();
             }
 
-            bool val = isWheelAnimationRunning;
+            bool wasRunning = isWheelAnimationRunning;
 
             if (wheelRotatorRoutine != null)
                 StopCoroutine(wheelRotatorRoutine);
@@ -107,7 +107,7 @@ namespace CasinoGames
                 _lastWinWheelUI.wheel.DOKill(true);
             }
 
-            return val;
+            return wasRunning;
         }
 
         IEnumerator WaitAndRotateWheel(ResultData resultData,System.Action<ResultData> callBack)
@@ -229,7 +229,7 @@ namespace CasinoGames
 
                     if(m_offsetValueDif>0)
                     {
-                        offset = (float)m_offsetValueDif / (float)(wheelNumbers.Length / 2);
+                        offset = (float)m_offsetValueDif / (wheelNumbers.Length / 2);
 
                     }
                     offset = offset * offsetValue;
