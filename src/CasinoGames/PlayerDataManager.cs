@@ -31,7 +31,7 @@ namespace CasinoGames
         }
 
         /// <summary>
-        /// The Ludo code reads the player's id from here.
+        /// The Ludo code reads the player's user id from here.
         /// </summary>
         public static PlayerPersonalData GetPlayerGameDetails()
         {

@@ -2,14 +2,6 @@
 // API; the socket work is handed on to the NuGet package SocketIOClient (see SocketIO3.cs).
 using System.Text.Json;
 
-namespace BestHTTP
-{
-    /// <summary>Only here so that `using BestHTTP;` compiles; the game uses nothing from it.</summary>
-    public static class HTTPManager
-    {
-    }
-}
-
 namespace BestHTTP.JSON
 {
     public static class Json

@@ -2,5 +2,5 @@
 // (its HTTP goes through System.Net.Http), so one type keeps `using UnityEngine.Networking;` compiling.
 namespace UnityEngine.Networking
 {
-    public enum UnityWebRequestResult { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+    public class UnityWebRequest { }
 }
