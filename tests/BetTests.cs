@@ -21,15 +21,15 @@ public class BetTests
     // FunTargetTimer keeps the chips until Submit; RouletteTimer sends each change (updateBet).
     [InlineData("FunGames", "FunTargetTimer", 1, "Table/Layout/3", "Table/Layout/4", 0)]
     [InlineData("RouletteGames", "RouletteTimer", 6, "Table/Layout/Straight/17", "Table/Layout/Straight/18", 2000)]
-    public void ChipsMoveBetweenBalanceAndTotalBetWithinTheLimits(string family, string room, int roomId, string a, string b, double serverStake)
+    public void ChipsMoveBetweenBalanceAndTotalBetWithinTheLimits(string family, string room, int roomId, string spotA, string spotB, double serverStake)
     {
         string mobile = TableDriver.Enter(family, room, "\"totalWallet\":2500");
         TableDriver.UntilBetting(5);
-        Game.Do("click Table/ChipSelector/10", "click " + a);
+        Game.Do("click Table/ChipSelector/10", "click " + spotA);
         Money("2490", "10");
-        Game.Do("rclick " + a);
+        Game.Do("rclick " + spotA);
         Money("2500", "0");
-        Game.Do("click " + a, "click " + b, "click Table/Buttons/Undo");
+        Game.Do("click " + spotA, "click " + spotB, "click Table/Buttons/Undo");
         Money("2490", "10");
         Game.Do("click Table/Buttons/DoubleUp");
         Money("2480", "20");
@@ -38,12 +38,12 @@ public class BetTests
         Money("2500", "0");
         Assert.False(Game.Shown("Table/Chips/Chip(Clone)"));
 
-        Game.Do("click Table/ChipSelector/1000", "click " + a, "click " + a);
+        Game.Do("click Table/ChipSelector/1000", "click " + spotA, "click " + spotA);
         Money("500", "2000");
-        Game.Do("click Table/ChipSelector/500", "click " + a);
+        Game.Do("click Table/ChipSelector/500", "click " + spotA);
         Strip("Maximum Bet is 2000");
         Money("500", "2000");
-        Game.Do("click Table/ChipSelector/1000", "click " + b);
+        Game.Do("click Table/ChipSelector/1000", "click " + spotB);
         Strip("You don't have enough chips to bet");
         Money("500", "2000");
         Game.Until(() => (double)TableDriver.Player(mobile, roomId)["stake"] == serverStake, 3, "server stake " + serverStake);
@@ -52,11 +52,11 @@ public class BetTests
     [Theory]
     [InlineData("FunGames", "FunTargetTimer", 1, "Table/Layout/3", "Table/Layout/4", "3", "4")]
     [InlineData("RouletteGames", "RouletteTimer", 6, "Table/Layout/Straight/17", "Table/Layout/Straight/18", "17", "18")]
-    public void SubmitSendsTheBetsAndNextRoundsRepeatPutsThemBack(string family, string room, int roomId, string a, string b, string numberA, string numberB)
+    public void SubmitSendsTheBetsAndNextRoundsRepeatPutsThemBack(string family, string room, int roomId, string spotA, string spotB, string numberA, string numberB)
     {
         string mobile = TableDriver.Enter(family, room);
         TableDriver.UntilBetting(4);
-        Game.Do("click Table/ChipSelector/10", "click " + a, "click " + b, "click Table/Buttons/Submit");
+        Game.Do("click Table/ChipSelector/10", "click " + spotA, "click " + spotB, "click Table/Buttons/Submit");
         Game.UntilText("Table/TableText", "Bet Submited", 3);
         Assert.Equal((string)TableDriver.Room(roomId)["handId"], Game.Text("Table/Header/HandId"));
         var held = TableDriver.Player(mobile, roomId);

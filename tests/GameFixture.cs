@@ -65,8 +65,8 @@ public sealed class ServerFixture : IDisposable
         server.WaitForExit(5000);
     }
 
-    /// <summary>Calls one of the server stand-in's test-only admin paths.</summary>
-    public static string Admin(string path, string json = null)
+    /// <summary>Calls a path of the server stand-in's HTTP API without a token (sign-up, log-in and the test-only /admin/ paths).</summary>
+    public static string Api(string path, string json = null)
     {
         HttpResponseMessage response = json == null
             ? http.GetAsync("http://" + ServerHost + ":3038" + path).Result
@@ -75,7 +75,7 @@ public sealed class ServerFixture : IDisposable
     }
 
     /// <summary>The server's whole state (users, rooms, requests, sockets) from its test-only path.</summary>
-    public static JToken State() => JObject.Parse(Admin("/admin/state"))["data"];
+    public static JToken State() => JObject.Parse(Api("/admin/state"))["data"];
 
     public static JToken User(string mobile) => State()["users"].First(u => (string)u["mobile"] == mobile);
 
@@ -85,8 +85,8 @@ public sealed class ServerFixture : IDisposable
     public static string NewUser(string fields = "\"totalWallet\":10000")
     {
         string mobile = (nextMobile++).ToString();
-        Admin("/auth/signup", "{\"mobile\":\"" + mobile + "\",\"deviceId\":\"test\",\"password\":\"pass123\",\"confirmPassword\":\"pass123\",\"referralCode\":\"\"}");
-        Admin("/admin/updateUser", "{\"mobile\":\"" + mobile + "\"," + fields + "}");
+        Api("/auth/signup", "{\"mobile\":\"" + mobile + "\",\"deviceId\":\"test\",\"password\":\"pass123\",\"confirmPassword\":\"pass123\",\"referralCode\":\"\"}");
+        Api("/admin/updateUser", "{\"mobile\":\"" + mobile + "\"," + fields + "}");
         return mobile;
     }
 
@@ -123,7 +123,6 @@ public static class Game
         return field != null ? field.text : go.GetComponent<Text>()?.text;
     }
 
-    /// <summary>Starts the game and logs in from the login screen, as the user does.</summary>
     /// <summary>Logs in from the login screen, after a fresh start unless the game is already on it.</summary>
     public static void Login(string mobile, string password = "pass123", bool start = true)
     {

@@ -1,4 +1,4 @@
-// The first commit's public helpers (Ludo validations and text helpers, CasinoGames.JsonUtility,
+// The public helpers (Ludo validations and text helpers, CasinoGames.JsonUtility,
 // BetUtility's bet payload), each rule checked once from what it is meant to do.
 using System;
 using System.Collections.Generic;

@@ -50,7 +50,7 @@ public class LobbyTests
         Assert.Equal(new[] { "ComingSoon1", "ComingSoon2" }, ShownRooms("CardGames"));
 
         // An admin opens every room (-1): the pushed player data reaches the lobby.
-        ServerFixture.Admin("/admin/updateUser", "{\"mobile\":\"" + mobile + "\",\"availableRoomIds\":[-1]}");
+        ServerFixture.Api("/admin/updateUser", "{\"mobile\":\"" + mobile + "\",\"availableRoomIds\":[-1]}");
         Game.Until(() => ShownRooms("RouletteGames").Length == 5, 10, "all active roulette rooms");
         Assert.Equal(new[] { "RouletteTimer", "AmericanRoulette", "RouletteTimerManualMode", "FunCasino", "GoldenJackpot" },
             ShownRooms("RouletteGames"));
@@ -105,13 +105,13 @@ public class LobbyTests
         Assert.False(Game.Shown("Canvas/AppDownload"));
         try
         {
-            ServerFixture.Admin("/admin/updateSettings", "{\"depositWithdrawMsg\":\"Withdrawals paused today\",\"email\":\"help@casino.example\"}");
+            ServerFixture.Api("/admin/updateSettings", "{\"depositWithdrawMsg\":\"Withdrawals paused today\",\"email\":\"help@casino.example\"}");
             Game.UntilText(Header + "HeaderText", "Withdrawals paused today");
             Assert.EndsWith("Contact Us - 9999900000,help@casino.example", Game.Text(Lobby + "Footer/FooterText"));
         }
         finally
         {
-            ServerFixture.Admin("/admin/updateSettings", "{\"depositWithdrawMsg\":\"Deposits and withdrawals are processed within 24 hours.\",\"email\":\"support@casino.example\"}");
+            ServerFixture.Api("/admin/updateSettings", "{\"depositWithdrawMsg\":\"Deposits and withdrawals are processed within 24 hours.\",\"email\":\"support@casino.example\"}");
         }
         Game.Do("click " + Header + "Close");
         Assert.True(EngineHost.QuitRequested);
@@ -146,7 +146,7 @@ public class LobbyTests
     {
         try
         {
-            ServerFixture.Admin("/admin/updateSettings", "{\"appVersion\":\"1.2\",\"appUrl\":\"http://127.0.0.1:3038/download-1.2\"}");
+            ServerFixture.Api("/admin/updateSettings", "{\"appVersion\":\"1.2\",\"appUrl\":\"http://127.0.0.1:3038/download-1.2\"}");
             Game.Login(ServerFixture.NewUser());
             Game.Until(() => Game.Shown("Canvas/AppDownload"), 10, "download screen");
             Assert.Contains("1.2", Game.Text("Canvas/AppDownload/Version"));
@@ -155,7 +155,7 @@ public class LobbyTests
         }
         finally
         {
-            ServerFixture.Admin("/admin/updateSettings", "{\"appVersion\":\"1.0\",\"appUrl\":\"http://127.0.0.1:3038/download\"}");
+            ServerFixture.Api("/admin/updateSettings", "{\"appVersion\":\"1.0\",\"appUrl\":\"http://127.0.0.1:3038/download\"}");
         }
     }
 }

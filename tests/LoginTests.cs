@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using CasinoGames;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -131,10 +132,9 @@ public class LoginTests
     /// <summary>A withdraw made from another session: the server changes the wallet without an update-event.</summary>
     static void Withdraw(string mobile, int amount)
     {
-        string api = "http://" + new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Host + ":3038";
-        string token = (string)JObject.Parse(ServerFixture.Admin("/auth/login", "{\"userName\":\"" + mobile + "\",\"password\":\"pass123\"}"))["token"];
+        string token = (string)JObject.Parse(ServerFixture.Api("/auth/login", "{\"userName\":\"" + mobile + "\",\"password\":\"pass123\"}"))["token"];
         using HttpClient http = new HttpClient();
-        HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, api + "/user/addWithdrawCashRequest")
+        HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, WebConstants.API_URL + "/user/addWithdrawCashRequest")
         {
             Content = new StringContent("{\"amount\":" + amount + "}", Encoding.UTF8, "application/json"),
         };

@@ -170,7 +170,7 @@ public class SocketTests
         Game.Do("wait 1.2");
 
         // The server lost the socket's session: it left the room and is told to log in again.
-        ServerFixture.Admin("/admin/loginAgain", "{\"mobile\":\"" + mobile + "\"}");
+        ServerFixture.Api("/admin/loginAgain", "{\"mobile\":\"" + mobile + "\"}");
         Game.Until(() => Session(id, 1), 5, "logged in and in room 1 again");
     }
 
@@ -181,11 +181,11 @@ public class SocketTests
         string id = UserId(mobile);
         Game.Login(mobile);
         Game.Until(() => Session(id), 10, "socket logged in");
-        ServerFixture.Admin("/admin/updateUser", "{\"mobile\":\"" + mobile + "\",\"totalWallet\":12345}");
+        ServerFixture.Api("/admin/updateUser", "{\"mobile\":\"" + mobile + "\",\"totalWallet\":12345}");
         Game.UntilText("Canvas/Lobby/Header/Balance", "12345", 5);
 
         EnterTable("FunGames", "FunTargetTimer");
-        ServerFixture.Admin("/admin/updateUser", "{\"mobile\":\"" + mobile + "\",\"totalWallet\":23456}");
+        ServerFixture.Api("/admin/updateUser", "{\"mobile\":\"" + mobile + "\",\"totalWallet\":23456}");
         Game.UntilText("Table/Money/Balance", "23456", 5);
     }
 

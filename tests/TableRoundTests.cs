@@ -206,14 +206,14 @@ public class TableRoundTests
         try
         {
             // The settings reach the table through update-event; the notice waits for the round's end.
-            ServerFixture.Admin("/admin/updateSettings", "{\"isAppUnderMaintenance\":true,\"maintenanceModeDesc\":\"Back in an hour\"}");
+            ServerFixture.Api("/admin/updateSettings", "{\"isAppUnderMaintenance\":true,\"maintenanceModeDesc\":\"Back in an hour\"}");
             Game.UntilText("Table/Message/Text", "Back in an hour", 25);
             Game.Do("click Table/Message/Ok");
             Assert.True(UnityEngine.EngineHost.QuitRequested);
         }
         finally
         {
-            ServerFixture.Admin("/admin/updateSettings", "{\"isAppUnderMaintenance\":false,\"maintenanceModeDesc\":\"\"}");
+            ServerFixture.Api("/admin/updateSettings", "{\"isAppUnderMaintenance\":false,\"maintenanceModeDesc\":\"\"}");
         }
     }
 }

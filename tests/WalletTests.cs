@@ -69,7 +69,7 @@ public class WalletTests
         Game.Do("wait 0.5");
         Assert.Equal("10000", Game.Text(Balance));
 
-        ServerFixture.Admin("/admin/approveAddCash", "{\"mobile\":\"" + mobile + "\"}");
+        ServerFixture.Api("/admin/approveAddCash", "{\"mobile\":\"" + mobile + "\"}");
         Game.UntilText(Balance, "10500");
     }
 
