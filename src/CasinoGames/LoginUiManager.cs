@@ -56,7 +56,6 @@ namespace CasinoGames
         public void OnClickOnLogin()
         {
             errorText.text = "";
-            errorText.text = "";
 
             if (string.IsNullOrEmpty(_userName.text))
             {
