@@ -217,8 +217,9 @@ namespace Ludo
                         return false;
                 }
             }
-            // The scan starts after lastComparedIndex, at the first segment only the target has. These extra segments only matter when non-zero: app 1.2 against 1.2.0 is
-            // up to date, against 1.2.1 it is not.
+            // The scan starts after lastComparedIndex, at the first segment only the target has.
+            // These extra segments only matter when non-zero: app 1.2 against 1.2.0 is up to date,
+            // against 1.2.1 it is not.
             if (targetSplittedValue.Length > splittedValue.Length)
             {
                 lastComparedIndex += 1;
